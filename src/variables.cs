@@ -95,7 +95,47 @@ namespace ThunderbirdWizardforMac
         public static bool calendarItems = false;
         public static bool emailItems = false;
         public static bool nofilesAdded = false;
-        public static string[,] arrayProperty;
+        public static string[,] arrayProperty = new string[,]
+        {
+            { "0", "<empty>", "", "" },
+            { "1", "Name (structured)", "N:", "" },
+            { "2", "Last Name", "", "Family Name" },
+            { "2", "First Name", "", "Given Name" },
+            { "2", "Middle Name", "", "" },
+            { "2", "Title", "", "" },
+            { "2", "Suffix", "", "Name Suffix" },
+            { "0", "Full Name", "FN:", "Name,Full Name" },
+            { "0", "Nickname", "NICKNAME:", "" },
+            { "0", "Birthday", "BDAY;VALUE=text:", "" },
+            { "0", "Gender", "GENDER:", "" },
+            { "1", "Company (structured)", "ORG:", "" },
+            { "2", "Company", "", "Organization,Organization 1 - Name" },
+            { "2", "Department", "", "Organization 1 - Department" },
+            { "0", "Job Title", "TITLE:", "Organization 1 - Title,Occupation" },
+            { "0", "Business Phone", "TEL;TYPE=VOICE,WORK;VALUE=text:", "Phone," },
+            { "0", "Business Fax", "TEL;TYPE=FAX,WORK;VALUE=text:", "Fax" },
+            { "0", "Mobile Phone", "TEL;TYPE=VOICE,CELL;VALUE=text:", "Mobile,Business mobile," },
+            { "0", "Email", "EMAIL;TYPE=HOME,INTERNET,pref:", "E-mail 1 - Value,E-mail Address,E-mail,Business e-mail," },
+            { "0", "Email-2", "EMAIL;TYPE=WORK,INTERNET:", "E-mail 2 - Value,E-mail 2 Address," },
+            { "0", "Business Address", "ADR;TYPE=WORK:", "Organization 1 - Location,Address 1 - Formatted" },
+            { "1", "Business Address (structured)", "ADR;TYPE=WORK:;;", "" },
+            { "2", "Business Street", "", "Address 1 - Street,street," },
+            { "2", "Business City", "", "Address 1 - City,city," },
+            { "2", "Business State", "", "Address 1 - Region,state/province,state,province,Business state/province," },
+            { "2", "Business Postal Code", "", "Address 1 - Postal Code,postal/ZIP code,postal,ZIP code,Business postal/ZIP code," },
+            { "2", "Business Country", "", "Address 1 - Country,Business Country/Region,country/region,country,region,Business country/region," },
+            { "0", "Website", "URL;TYPE=WORK:", "Web Page,Webpage,Homepage,web address,Business web address," },
+            { "0", "Personal Website", "URL:", "Home web address" },
+            { "0", "Home Phone", "TEL;TYPE=VOICE,HOME;VALUE=text:", "" },
+            { "0", "Home Fax", "TEL;TYPE=FAX,HOME;VALUE=text:", "" },
+            { "0", "Home Address", "ADR;TYPE=HOME:", "" },
+            { "1", "Home Address (structured)", "ADR;TYPE=HOME:;;", "" },
+            { "2", "Home Street", "", "" },
+            { "2", "Home City", "", "" },
+            { "2", "Home State", "", "Home state/province" },
+            { "2", "Home Postal Code", "", "Home postal/ZIP code" },
+            { "2", "Home Country", "", "Home Country/Region" }
+        };
         public static List<string> filenodes = new List<string>();
         public static IEWSClient backupeWSClient = null;
         public static string finalMailboxuri = null;

@@ -1,0 +1,6 @@
+namespace ThunderbirdWizardforMac
+{
+    public class SelectedPath
+    {
+    }
+}
