@@ -209,8 +209,7 @@ namespace iText.Kernel.Pdf
 
         public Rectangle GetDefaultPageSize()
         {
-            iTextSharp.text.Rectangle size = reader.Reader.GetPageSize(1);
-            return new Rectangle(size.Width, size.Height);
+            return new Rectangle(iTextSharp.text.PageSize.A4.Width, iTextSharp.text.PageSize.A4.Height);
         }
 
         public void AddFileAttachment(string key, PdfFileSpec fs)
