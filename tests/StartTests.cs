@@ -55,9 +55,11 @@ public class StartTests
     public void StopExportEndsTheLoops()
     {
         string root = Sample.NewDir();
-        Sample.Run("EML", Path.Combine(root, "first"), Sample.Many(root, 3));
-        string dest = Path.Combine(root, "stopped");
-        variables.destination = dest;
+        Sample.Run("about");
+        variables.selectedFiles = new List<Node>();
+        MainClass.AddSources(new[] { Sample.Many(root, 3) });
+        variables.exportType = "EML";
+        variables.destination = Path.Combine(root, "out");
         variables.stopExport = true;
         try
         {
@@ -67,8 +69,11 @@ public class StartTests
         {
             variables.stopExport = false;
         }
+        Assert.False(Directory.Exists(variables.destination));
 
-        Assert.False(Directory.Exists(dest));
+        Export.save();
+
+        Assert.Equal(3, Sample.Files(variables.destination, "*.eml").Length);
     }
 
     [Fact]
