@@ -125,7 +125,6 @@ namespace ThunderbirdWizardforMac
             try
             {
                 variables.imapClient = new ImapClient(args[1], port, variables.emailId, variables.password, SecurityOptions.Auto);
-                variables.connected = true;
             }
             catch (Exception ex)
             {
@@ -137,7 +136,6 @@ namespace ThunderbirdWizardforMac
                 Export.savetoImap();
             }
             variables.imapClient = null;
-            variables.connected = false;
             return 0;
         }
 

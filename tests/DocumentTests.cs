@@ -7,11 +7,11 @@ using PigDocument = UglyToad.PdfPig.PdfDocument;
 
 public class DocumentTests
 {
-    private static string ExportPdf(string dest, params string[] options)
+    private static string ExportMail(string format, string dest, params string[] options)
     {
         string root = Sample.NewDir();
         Sample.Mail(root);
-        Assert.Equal(0, Sample.Run(new[] { "PDF", dest, Path.Combine(root, "sample") }.Concat(options).ToArray()).Code);
+        Assert.Equal(0, Sample.Run(new[] { format, dest, Path.Combine(root, "sample") }.Concat(options).ToArray()).Code);
         return Path.Combine(dest, "sample/Local Folders/Inbox");
     }
 
@@ -31,7 +31,7 @@ public class DocumentTests
     [Fact]
     public void PdfHoldsTheHeaderBodyAndDemoWatermark()
     {
-        string inbox = ExportPdf(Path.Combine(Sample.NewDir(), "out"));
+        string inbox = ExportMail("PDF", Path.Combine(Sample.NewDir(), "out"));
 
         string file = Path.Combine(inbox, "Report-01-06-2026[0].pdf");
         string text = string.Join(" ", Text(file, 1).Split('\n'));
@@ -50,7 +50,7 @@ public class DocumentTests
     [Fact]
     public void EmbeddedAttachmentsComeBackWithTheSameBytes()
     {
-        string inbox = ExportPdf(Path.Combine(Sample.NewDir(), "out"), "--embed-attachments");
+        string inbox = ExportMail("PDF", Path.Combine(Sample.NewDir(), "out"), "--embed-attachments");
 
         using (PigDocument document = PigDocument.Open(Path.Combine(inbox, "Report-01-06-2026[0].pdf")))
         {
@@ -96,28 +96,22 @@ public class DocumentTests
     [Fact]
     public void TxtHoldsTheHeaderAndBody()
     {
-        string root = Sample.NewDir();
-        Sample.Mail(root);
-        string dest = Path.Combine(root, "out");
-
-        Sample.Run("TXT", dest, Path.Combine(root, "sample"));
+        string dest = Path.Combine(Sample.NewDir(), "out");
+        string inbox = ExportMail("TXT", dest);
 
         Assert.Equal(6, Sample.Files(dest, "*].txt").Length);
-        string text = File.ReadAllText(Path.Combine(dest, "sample/Local Folders/Inbox/Newsletter-02-06-2026[1].txt"));
+        string text = File.ReadAllText(Path.Combine(inbox, "Newsletter-02-06-2026[1].txt"));
         Assert.StartsWith("From: Alice <alice@example.com>\nSent: Tuesday, June 2, 2026 10:00 AM\nTo: bob@example.com\nCc:\nSubject: Newsletter\n\nHello & welcome", text);
     }
 
     [Fact]
     public void DocIsAWordDocumentWithTheSameText()
     {
-        string root = Sample.NewDir();
-        Sample.Mail(root);
-        string dest = Path.Combine(root, "out");
-
-        Sample.Run("DOC", dest, Path.Combine(root, "sample"));
+        string dest = Path.Combine(Sample.NewDir(), "out");
+        string inbox = ExportMail("DOC", dest);
 
         Assert.Equal(6, Sample.Files(dest, "*.doc").Length);
-        using (WordprocessingDocument word = WordprocessingDocument.Open(Path.Combine(dest, "sample/Local Folders/Inbox/Meeting-03-06-2026[2].doc"), false))
+        using (WordprocessingDocument word = WordprocessingDocument.Open(Path.Combine(inbox, "Meeting-03-06-2026[2].doc"), false))
         {
             string[] paragraphs = word.MainDocumentPart.Document.Body.Elements<DocumentFormat.OpenXml.Wordprocessing.Paragraph>().Select(p => p.InnerText).ToArray();
             Assert.Contains("Cc: carol@example.com", paragraphs);

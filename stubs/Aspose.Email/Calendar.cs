@@ -27,7 +27,7 @@ namespace Aspose.Email.Calendar
             foreach (Attendee attendee in calendarEvent.Attendees)
             {
                 string address = attendee.Value.IsAbsoluteUri && attendee.Value.Scheme == "mailto" ? attendee.Value.OriginalString.Substring(7) : attendee.Value.OriginalString;
-                Attendees.Add(new MailAddress(address, attendee.CommonName));
+                Attendees.Add(new MailAddress(address));
             }
         }
 

@@ -144,14 +144,12 @@ namespace Aspose.Email
 
     public class MailAddress
     {
-        public MailAddress(string address, string displayName)
+        public MailAddress(string address)
         {
             Address = address;
-            DisplayName = displayName;
         }
 
         public string Address { get; }
-        public string DisplayName { get; }
 
         public override string ToString()
         {

@@ -152,19 +152,19 @@ namespace Aspose.Email.Mapi
             foreach (AddressProperty address in vcard.Addresses ?? Enumerable.Empty<AddressProperty>())
             {
                 FolkerKinzel.VCards.Models.Address value = address.Value;
-                string text2 = Join(new[] { Join(value.POBox, " "), Join(value.Extended, " "), Join(value.Street, " "), Join(value.Locality, " "), Join(value.Region, " "), Join(value.PostalCode, " "), Join(value.Country, " ") }, ", ");
+                string formatted = Join(new[] { Join(value.POBox, " "), Join(value.Extended, " "), Join(value.Street, " "), Join(value.Locality, " "), Join(value.Region, " "), Join(value.PostalCode, " "), Join(value.Country, " ") }, ", ");
                 PCl place = address.Parameters.PropertyClass ?? 0;
-                if (string.IsNullOrEmpty(text2))
+                if (string.IsNullOrEmpty(formatted))
                 {
                     continue;
                 }
                 if (place.HasFlag(PCl.Work))
                 {
-                    contact.PhysicalAddresses.WorkAddress.Address ??= text2;
+                    contact.PhysicalAddresses.WorkAddress.Address ??= formatted;
                 }
                 else if (place.HasFlag(PCl.Home))
                 {
-                    contact.PhysicalAddresses.HomeAddress.Address ??= text2;
+                    contact.PhysicalAddresses.HomeAddress.Address ??= formatted;
                 }
             }
             TextProperty url = (vcard.Urls ?? Enumerable.Empty<TextProperty>()).OrderBy(u => (u.Parameters.PropertyClass ?? 0).HasFlag(PCl.Work) ? 0 : 1).FirstOrDefault();

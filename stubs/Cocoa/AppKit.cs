@@ -29,11 +29,9 @@ namespace AppKit
 
     public class NSImage : NSObject
     {
-        public NSImageName Name { get; private set; }
-
         public static NSImage ImageNamed(NSImageName name)
         {
-            return new NSImage { Name = name };
+            return new NSImage();
         }
     }
 

@@ -59,10 +59,7 @@ namespace iText.Layout
     {
         public Document(PdfDocument pdfDoc)
         {
-            PdfDocument = pdfDoc;
         }
-
-        internal PdfDocument PdfDocument { get; }
     }
 
     public class Canvas
