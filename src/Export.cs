@@ -81,9 +81,9 @@ namespace ThunderbirdWizardforMac
                         }
                    }
 
-                    MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                    using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
                     
-                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message?.BodyEncoding = Encoding.UTF8; } catch { continue; }
 
                     string destinationFileEML = null;
                     while (out_message != null)
@@ -138,7 +138,7 @@ namespace ThunderbirdWizardforMac
                          }
                     }
 
-                     out_message = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                     try { out_message = MailMessage.Load(variables.selectedFiles[i].FullPath); } catch { continue; }
             
                      string destinationFileEML = get_email_file_path_using_message(MapiMessage.FromMailMessage(out_message), variables.emailCount, destinationFolder);
 
@@ -283,7 +283,7 @@ namespace ThunderbirdWizardforMac
                 {
                     if (variables.selectedFiles[i].Type == "dir")
                     {
-                        MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                        using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
 
                         if (variables.stopExport)
                         {
@@ -292,7 +292,7 @@ namespace ThunderbirdWizardforMac
 
                         MailMessage out_message;
 
-                        try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                        try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message?.BodyEncoding = Encoding.UTF8; } catch { continue; }
                         while (out_message != null)
                         {
                             if (variables.stopExport)
@@ -344,7 +344,7 @@ namespace ThunderbirdWizardforMac
                     {
                         MailMessage out_message;
 
-                        out_message = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                        out_message = MailMessage.Load(variables.selectedFiles[i].FullPath);
 
                         MapiMessage outMapiMessageTest = MapiMessage.FromMailMessage(out_message);
 
@@ -378,6 +378,7 @@ namespace ThunderbirdWizardforMac
                 variables.fileCount = variables.fileCount + 1;
             }
 
+            pstx.Dispose();
             variables.exportStatus = "";
             Log.WriteLog("\n");
             Log.WriteLog("Destination Path : " + variables.destination);
@@ -451,7 +452,7 @@ namespace ThunderbirdWizardforMac
                                         break;
                                     }
 
-                                    string tempStr2 = getBytes.Substring(tempFirstPosition, tempLastPosition - tempFirstPosition);
+                                    string tempStr2 = getBytes.Substring(tempFirstPosition, tempLastPosition + "END:VCALENDAR".Length - tempFirstPosition);
 
                                     getBytes = getBytes.Remove(0, tempLastPosition);
 
@@ -685,7 +686,7 @@ namespace ThunderbirdWizardforMac
                                         {
                                             break;
                                         }
-                                        string tempStr2 = getBytes.Substring(tempFirstPosition, tempLastPosition - tempFirstPosition);
+                                        string tempStr2 = getBytes.Substring(tempFirstPosition, tempLastPosition + "END:VCARD".Length - tempFirstPosition);
                                         getBytes = getBytes.Remove(0, tempLastPosition);
                                         string temfolderNameFro = Path.GetTempPath();
                                         temfolderNameFro = temfolderNameFro + "tempCsv.vcf";
@@ -740,7 +741,7 @@ namespace ThunderbirdWizardforMac
                                             }
                                             else if (tempStrEmail1 == string.Empty && tempStrEmail2 != string.Empty && tempStrEmail3 != string.Empty)
                                             {
-                                                strEmail = Convert.ToString(orgMapiContact1.ElectronicAddresses.Email1.EmailAddress) + "  , " + Convert.ToString(orgMapiContact1.ElectronicAddresses.Email3.EmailAddress);
+                                                strEmail = Convert.ToString(orgMapiContact1.ElectronicAddresses.Email2.EmailAddress) + "  , " + Convert.ToString(orgMapiContact1.ElectronicAddresses.Email3.EmailAddress);
                                             }
                                             else if (tempStrEmail1 != string.Empty && tempStrEmail2 == string.Empty && tempStrEmail3 == string.Empty)
                                             {
@@ -1158,6 +1159,7 @@ namespace ThunderbirdWizardforMac
 
             }
 
+            pstx?.Dispose();
             variables.exportStatus = "";
             Log.WriteLog("\n");
             Log.WriteLog("Destination Path : " + variables.destination);
@@ -1322,7 +1324,7 @@ namespace ThunderbirdWizardforMac
                 if (columne)
                 {
 
-                    orgRowArrLen = 1;
+                    orgRowArrLen = Math.Min(2, orgRowArrLen);
 
                 }
                     
@@ -1481,9 +1483,9 @@ namespace ThunderbirdWizardforMac
                     {
                         try
                         {
-                            if (dataTable.Rows.Count >= i - 1)
+                            if (dataTable.Rows.Count > 1)
                             {
-                                string tempVal = dataTable.Rows[i - 1][i - 1].ToString();
+                                string tempVal = dataTable.Rows[1][i - 1].ToString();
                                 for (int j = 1; j < 10; j++)
                                 {
                                     if (dataTable.Columns[i].ColumnName == "Phone " + j.ToString() + " - Value" && dataTable.Columns[i - 1].ColumnName == "Phone " + j.ToString() + " - Type")
@@ -1877,9 +1879,9 @@ namespace ThunderbirdWizardforMac
 
                 if (variables.selectedFiles[i].Type == "dir")
                 {
-                    MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                    using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
 
-                    try {  if (variables.stopExport) { variables.exportStatus = "Aborted"; break; } out_message = mboxrdStorageReader.ReadNextMessage(); out_message.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                    try {  if (variables.stopExport) { variables.exportStatus = "Aborted"; break; } out_message = mboxrdStorageReader.ReadNextMessage(); out_message?.BodyEncoding = Encoding.UTF8; } catch { continue; }
 
                     while (out_message != null)
                     {
@@ -2062,7 +2064,8 @@ namespace ThunderbirdWizardforMac
                             }
                             catch
                             {
-
+                                pdfDocument.Close();
+                                File.Delete(newPdfPath);
                             }
                             if (variables.stopExport) { variables.exportStatus = "Aborted"; break; }
 
@@ -2089,7 +2092,7 @@ namespace ThunderbirdWizardforMac
                     try
                     {
                         if (variables.stopExport || (variables.productType == "1" && variables.emailCount >= 25)) { break; }
-                        out_message = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                        out_message = MailMessage.Load(variables.selectedFiles[i].FullPath);
 
                         HtmlSaveOptions options = new HtmlSaveOptions() { HtmlFormatOptions = HtmlFormatOptions.WriteHeader | HtmlFormatOptions.RenderCalendarEvent, CheckBodyContentEncoding = true };
 
@@ -2271,7 +2274,8 @@ namespace ThunderbirdWizardforMac
                         }
                         catch
                         {
-
+                            pdfDocument.Close();
+                            File.Delete(newPdfPath);
                         }
 
 
@@ -2375,7 +2379,7 @@ namespace ThunderbirdWizardforMac
 
                 if (variables.selectedFiles[i].Type == "dir")
                 {
-                    MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                    using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
 
                     if (variables.stopExport)
                     {
@@ -2383,7 +2387,7 @@ namespace ThunderbirdWizardforMac
                         break;
                     }
 
-                    try {  if (variables.stopExport) { variables.exportStatus = "Aborted"; break; } out_message = mboxrdStorageReader.ReadNextMessage(); out_message.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                    try {  if (variables.stopExport) { variables.exportStatus = "Aborted"; break; } out_message = mboxrdStorageReader.ReadNextMessage(); out_message?.BodyEncoding = Encoding.UTF8; } catch { continue; }
 
                     while (out_message != null)
                     {
@@ -2556,7 +2560,7 @@ namespace ThunderbirdWizardforMac
                             break;
                         }
                     }
-                    out_message = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                    try { out_message = MailMessage.Load(variables.selectedFiles[i].FullPath); } catch { continue; }
                     try
                     {
 
@@ -2788,7 +2792,7 @@ namespace ThunderbirdWizardforMac
 
                 if (variables.selectedFiles[i].Type == "dir")
                 {
-                    MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                    using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
 
                     if (variables.stopExport)
                     {
@@ -2796,7 +2800,7 @@ namespace ThunderbirdWizardforMac
                         break;
                     }
 
-                    try {  if (variables.stopExport) { variables.exportStatus = "Aborted"; break; } out_message = mboxrdStorageReader.ReadNextMessage(); out_message.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                    try {  if (variables.stopExport) { variables.exportStatus = "Aborted"; break; } out_message = mboxrdStorageReader.ReadNextMessage(); out_message?.BodyEncoding = Encoding.UTF8; } catch { continue; }
 
                     while (out_message != null)
                     {
@@ -2958,7 +2962,7 @@ namespace ThunderbirdWizardforMac
                 }
                 else if (variables.selectedFiles[i].Type == "file")
                 {
-                    out_message = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                    try { out_message = MailMessage.Load(variables.selectedFiles[i].FullPath); } catch { continue; }
                     if (variables.stopExport)
                     {
                         break;
@@ -3193,14 +3197,14 @@ namespace ThunderbirdWizardforMac
                         }
                     }
 
-                    MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                    using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
 
                     if (variables.stopExport)
                     {
                         break;
                     }
                     
-                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message?.BodyEncoding = Encoding.UTF8; } catch { continue; }
 
                     while (out_message != null)
                     {
@@ -3339,7 +3343,7 @@ namespace ThunderbirdWizardforMac
                         }
                     }
 
-                    out_message = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                    try { out_message = MailMessage.Load(variables.selectedFiles[i].FullPath); } catch { continue; }
 
                     MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
                     destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
@@ -3500,14 +3504,14 @@ namespace ThunderbirdWizardforMac
 
                     variables.fileCountdisp = variables.fileCountdisp + 1;
 
-                    MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                    using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
 
                     if (variables.stopExport)
                     {
                         break;
                     }
                     
-                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message?.BodyEncoding = Encoding.UTF8; } catch { continue; }
 
                     while (out_message != null)
                     {
@@ -3656,7 +3660,7 @@ namespace ThunderbirdWizardforMac
 
                     variables.fileCountdisp = variables.fileCountdisp + 1;
            
-                    out_message = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                    try { out_message = MailMessage.Load(variables.selectedFiles[i].FullPath); } catch { continue; }
                     try
                     {
                         MhtSaveOptions options = new MhtSaveOptions() { MhtFormatOptions = MhtFormatOptions.WriteHeader | MhtFormatOptions.DisplayAsOutlook, CheckBodyContentEncoding = true };
@@ -3926,10 +3930,10 @@ namespace ThunderbirdWizardforMac
 
                         if (variables.selectedFiles[i].Type == "dir")
                         {
-                            MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                            using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
 
                             MailMessage srcMessage = null;
-                            try { if (variables.stopExport) { break; } srcMessage = mboxrdStorageReader.ReadNextMessage(); srcMessage.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                            try { if (variables.stopExport) { break; } srcMessage = mboxrdStorageReader.ReadNextMessage(); srcMessage?.BodyEncoding = Encoding.UTF8; } catch { continue; }
                             while (srcMessage != null)
                             {
                                 if (variables.stopExport)
@@ -3978,7 +3982,7 @@ namespace ThunderbirdWizardforMac
                         {
                             MailMessage srcMessage = null;
 
-                            srcMessage = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                            try { srcMessage = MailMessage.Load(variables.selectedFiles[i].FullPath); } catch { continue; }
                             {
                                 try
                                 {
@@ -4103,14 +4107,14 @@ namespace ThunderbirdWizardforMac
              
                 if (variables.selectedFiles[i].Type == "dir")
                 {
-                    MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                    using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
 
                     if (variables.stopExport)
                     {
                         break;
                     }
 
-                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message?.BodyEncoding = Encoding.UTF8; } catch { continue; }
 
                     while (out_message != null)
                     {
@@ -4195,7 +4199,7 @@ namespace ThunderbirdWizardforMac
                 }
                 else if (variables.selectedFiles[i].Type == "file")
                 {
-                    out_message = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                    try { out_message = MailMessage.Load(variables.selectedFiles[i].FullPath); } catch { continue; }
                     
                     MapiMessage outMapiMessage = null;
                     string attachPath = null;
@@ -4399,14 +4403,14 @@ namespace ThunderbirdWizardforMac
 
                 if (variables.selectedFiles[i].Type == "dir")
                 {
-                    MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
+                    using MboxrdStorageReader mboxrdStorageReader = new MboxrdStorageReader(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read), false);
 
                     if (variables.stopExport)
                     {
                         break;
                     }
 
-                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message.BodyEncoding = Encoding.UTF8; } catch { continue; }
+                    try { out_message = mboxrdStorageReader.ReadNextMessage(); out_message?.BodyEncoding = Encoding.UTF8; } catch { continue; }
 
                     while (out_message != null)
                     {
@@ -4454,7 +4458,7 @@ namespace ThunderbirdWizardforMac
                 }
                 else if (variables.selectedFiles[i].Type == "file")
                 {
-                    out_message = MailMessage.Load(new FileStream(variables.selectedFiles[i].FullPath, FileMode.Open, FileAccess.Read));
+                    try { out_message = MailMessage.Load(variables.selectedFiles[i].FullPath); } catch { continue; }
 
                     if (variables.stopExport)
                     {
@@ -4536,7 +4540,7 @@ namespace ThunderbirdWizardforMac
 
                 try
                 {
-                    csvFormatStr += tempCSVSep1 + mapiMessageObj.Subject + tempCSVSep1 + tempCSVSep2;
+                    csvFormatStr += tempCSVSep1 + mapiMessageObj.Subject.Replace("\"", "\"\"") + tempCSVSep1 + tempCSVSep2;
                 }
                 catch
                 {
@@ -4642,6 +4646,8 @@ namespace ThunderbirdWizardforMac
                             try
                             {
                                 string tmpSaveImgPath = strFolderPath + "/" + strName;
+                                int tempFileNamingCounter = 0;
+                                while (File.Exists(tmpSaveImgPath)) { tmpSaveImgPath = strFolderPath + "/" + Path.GetFileNameWithoutExtension(strName) + "_" + tempFileNamingCounter.ToString() + Path.GetExtension(strName); tempFileNamingCounter = tempFileNamingCounter + 1; }
                                 attachment.Save(tmpSaveImgPath);
                             }
                             catch (Exception)

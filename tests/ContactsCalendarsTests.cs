@@ -54,20 +54,36 @@ public class ContactsCalendarsTests
         Assert.Equal("http://beta.example", bob.Urls.First().Value);
     }
 
+    private static VCard SingleContact(string name, params string[] lines)
+    {
+        string root = Sample.NewDir();
+        string file = Path.Combine(root, name + ".csv");
+        File.WriteAllLines(file, lines);
+        string dest = Path.Combine(root, "out");
+
+        Sample.Run("VCF", dest, file);
+
+        return Vcf.Load(Path.Combine(dest, name, "AllContacts.vcf")).Single();
+    }
+
+    [Fact]
+    public void PhoneAndWebsiteValuesTakeTheTypeInTheColumnBefore()
+    {
+        VCard ann = SingleContact("google", "Name,Given Name,Family Name,Phone 1 - Type,Phone 1 - Value,Website 1 - Type,Website 1 - Value", "Ann Lee,Ann,Lee,Mobile,555-0301,Blog,http://ann.example");
+
+        Assert.Equal("555-0301", ann.Phones.Single().Value);
+        Assert.Equal(FolkerKinzel.VCards.Enums.Tel.Cell, ann.Phones.Single().Parameters.PhoneType);
+        Assert.Equal("http://ann.example", ann.Urls.Single().Value);
+    }
+
     [Fact]
     public void ASpanishHeaderMapsThroughTheSpanishTable()
     {
         string[,] english = variables.arrayProperty;
         try
         {
-            string root = Sample.NewDir();
-            string file = Path.Combine(root, "agenda.csv");
-            File.WriteAllLines(file, new[] { "Nombre,Apellidos,Compañía", "Ana,García,Acme" });
-            string dest = Path.Combine(root, "out");
+            VCard ana = SingleContact("agenda", "Nombre,Apellidos,Compañía", "Ana,García,Acme");
 
-            Sample.Run("VCF", dest, file);
-
-            VCard ana = Vcf.Load(Path.Combine(dest, "agenda", "AllContacts.vcf")).Single();
             Assert.Equal("Ana García", ana.DisplayNames.First().Value);
             Assert.Equal("García", ana.NameViews.First().Value.Surnames.Single());
             Assert.Equal("Nombre", Export.getProperty("Nombre"));

@@ -87,6 +87,7 @@ public class ImapTests : IClassFixture<Dovecot>
     {
         string root = Sample.NewDir();
         Sample.Mail(root);
+        File.WriteAllText(Path.Combine(root, "sample", "bad.eml"), "");
 
         Assert.Equal(0, Upload(root, "secret").Code);
 

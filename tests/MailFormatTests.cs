@@ -98,6 +98,22 @@ public class MailFormatTests
     }
 
     [Fact]
+    public void CsvQuotesQuotesInTheSubjectAndKeepsAttachmentsOfTheSameName()
+    {
+        string root = Sample.NewDir();
+        string dest = Path.Combine(root, "out");
+        string Attached(int day, string subject, string text) => Sample.Message(day, subject, "--b1\nContent-Type: text/plain\n\nSee attached.\n--b1\n" +
+            "Content-Type: text/plain; name=\"a.txt\"\nContent-Disposition: attachment; filename=\"a.txt\"\n\n" + text + "\n--b1--\n", contentType: "multipart/mixed; boundary=\"b1\"");
+        File.WriteAllText(Path.Combine(root, "Inbox"), Sample.Mbox(Attached(1, "He said \"hi\", then left", "first"), Attached(2, "Second", "second")));
+
+        Sample.Run("CSV", dest, Path.Combine(root, "Inbox"));
+
+        string[] rows = File.ReadAllText(Path.Combine(dest, "Inbox.csv")).Split("\r\n");
+        Assert.Contains(",\"He said \"\"hi\"\", then left\",\"See attached.\",", rows[1]);
+        Assert.Equal(new[] { "first", "second" }, new[] { "a.txt", "a_0.txt" }.Select(f => File.ReadAllText(Path.Combine(dest, "Attachments", f))));
+    }
+
+    [Fact]
     public void MboxrdQuotingRoundTrips()
     {
         MimeMessage message = new MimeMessage();

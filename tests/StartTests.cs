@@ -76,6 +76,26 @@ public class StartTests
         Assert.Equal(3, Sample.Files(variables.destination, "*.eml").Length);
     }
 
+    [Theory]
+    [InlineData("EML")]
+    [InlineData("TXT")]
+    [InlineData("DOC")]
+    [InlineData("HTML")]
+    [InlineData("MHT")]
+    [InlineData("MBOX")]
+    [InlineData("CSV")]
+    public void AnUnreadableMessageFileIsSkippedAndTheNextExported(string format)
+    {
+        string root = Sample.NewDir();
+        string dest = Path.Combine(root, "out");
+        File.WriteAllText(Path.Combine(root, "Bad.eml"), "");
+        File.WriteAllText(Path.Combine(root, "Good.eml"), Sample.Message(7, "Good", "Good body"));
+
+        Assert.Equal(0, Sample.Run(format, dest, Path.Combine(root, "Bad.eml"), Path.Combine(root, "Good.eml")).Code);
+
+        Assert.Single(Sample.Files(dest, "Good*." + format.ToLower()));
+    }
+
     [Fact]
     public void BadArgumentsPrintTheUsage()
     {

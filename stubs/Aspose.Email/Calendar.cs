@@ -1,7 +1,5 @@
 // Replacement for Aspose.Email's calendar items (a paid library, not used here), handing on to
-// Ical.Net. Only the members that the program calls. The program cuts each VCALENDAR before its
-// END line: the loader accepts that.
-using System;
+// Ical.Net. Only the members that the program calls.
 using System.IO;
 using System.Linq;
 using Aspose.Email.Mapi;
@@ -103,10 +101,6 @@ namespace Aspose.Email.Mapi
 
         internal static CalendarEvent LoadEvent(string ics)
         {
-            if (ics.IndexOf("END:VCALENDAR", StringComparison.OrdinalIgnoreCase) == -1)
-            {
-                ics = ics.TrimEnd() + "\r\nEND:VCALENDAR\r\n";
-            }
             return Ical.Net.Calendar.Load(ics).Events.First();
         }
     }

@@ -1,8 +1,6 @@
 // Replacement for Aspose.Email's MapiContact (a paid library, not used here): read from a vCard
 // and written as a vCard with FolkerKinzel.VCards, written as an Outlook .msg with MsgKit and read
-// back from it with MsgReader. Only the members that the program calls. The program cuts each
-// vCard before its END line: the loader accepts that.
-using System;
+// back from it with MsgReader. Only the members that the program calls.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -92,10 +90,6 @@ namespace Aspose.Email.Mapi
         public static MapiContact FromVCard(string fileName, Encoding encoding)
         {
             string text = File.ReadAllText(fileName, encoding);
-            if (text.IndexOf("END:VCARD", StringComparison.OrdinalIgnoreCase) == -1)
-            {
-                text = text.TrimEnd() + "\r\nEND:VCARD\r\n";
-            }
             VCard vcard = Vcf.Parse(text).First();
             MapiContact contact = new MapiContact();
             contact.NameInfo.DisplayName = vcard.DisplayNames?.FirstOrDefault()?.Value;

@@ -9,7 +9,7 @@ using MimeKit;
 
 namespace Aspose.Email.Storage.Mbox
 {
-    public class MboxrdStorageReader
+    public class MboxrdStorageReader : IDisposable
     {
         private readonly Stream stream;
         private readonly bool leaveOpen;
@@ -33,10 +33,7 @@ namespace Aspose.Email.Storage.Mbox
             started = true;
             if (line == null)
             {
-                if (!leaveOpen)
-                {
-                    stream.Dispose();
-                }
+                Dispose();
                 return null;
             }
             MemoryStream raw = new MemoryStream();
@@ -94,6 +91,14 @@ namespace Aspose.Email.Storage.Mbox
                 }
             }
             return line.Length == 0 ? null : line.ToArray();
+        }
+
+        public void Dispose()
+        {
+            if (!leaveOpen)
+            {
+                stream.Dispose();
+            }
         }
     }
 

@@ -1,7 +1,9 @@
 // Stand-in for Aspose.Email's PersonalStorage (PST). No served package writes Outlook stores, so
 // this keeps the folder tree in memory and writes each added item into the .pst file at once, as
 // a line of plain text: folder path, item kind (the folder's container class where it has one),
-// subject. Only the members that the program calls.
+// subject, so disposing the store has nothing left to write. Only the members that the program
+// calls.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,7 +16,7 @@ namespace Aspose.Email.Storage.Pst
         Unicode
     }
 
-    public class PersonalStorage
+    public class PersonalStorage : IDisposable
     {
         private readonly string fileName;
 
@@ -35,6 +37,10 @@ namespace Aspose.Email.Storage.Pst
         internal void WriteItem(string folderPath, string kind, string subject)
         {
             File.AppendAllText(fileName, folderPath + "\t" + kind + "\t" + subject + "\n");
+        }
+
+        public void Dispose()
+        {
         }
     }
 
