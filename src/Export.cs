@@ -1938,42 +1938,42 @@ namespace ThunderbirdWizardforMac
                             {
                                 foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                                 {
-                                    string tempE = string.Empty;
+                                    string attachmentName = string.Empty;
 
                                     if (attachment.LongFileName != null)
                                     {
-                                        tempE = attachment.LongFileName;
+                                        attachmentName = attachment.LongFileName;
                                     }
                                     else if (attachment.DisplayName != null)
                                     {
-                                        tempE = attachment.DisplayName;
+                                        attachmentName = attachment.DisplayName;
                                     }
                                     else if (attachment.FileName != null)
                                     {
-                                        tempE = attachment.FileName;
+                                        attachmentName = attachment.FileName;
                                     }
 
-                                    if (tempE.Length > 0)
+                                    if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += tempE;
+                                        embedAttachemntList += attachmentName;
                                         embedAttachemntList += "; ";
                                     }
 
-                                    tempE.Trim();
+                                    attachmentName.Trim();
 
-                                    tempE = tempE.Replace(':', '_');
-                                    tempE = tempE.Replace('*', '_');
-                                    tempE = tempE.Replace('?', '_');
-                                    tempE = tempE.Replace('>', '_');
-                                    tempE = tempE.Replace('<', '_');
-                                    tempE = tempE.Replace('|', '_');
-                                    tempE = tempE.Replace('"', '_');
-                                    tempE = tempE.Replace('\\', '_');
-                                    tempE = tempE.Replace('/', '_');
-                                    tempE = tempE.Replace('\t', '_');
-                                    tempE = tempE.Replace('\n', '_');
+                                    attachmentName = attachmentName.Replace(':', '_');
+                                    attachmentName = attachmentName.Replace('*', '_');
+                                    attachmentName = attachmentName.Replace('?', '_');
+                                    attachmentName = attachmentName.Replace('>', '_');
+                                    attachmentName = attachmentName.Replace('<', '_');
+                                    attachmentName = attachmentName.Replace('|', '_');
+                                    attachmentName = attachmentName.Replace('"', '_');
+                                    attachmentName = attachmentName.Replace('\\', '_');
+                                    attachmentName = attachmentName.Replace('/', '_');
+                                    attachmentName = attachmentName.Replace('\t', '_');
+                                    attachmentName = attachmentName.Replace('\n', '_');
 
-                                    var tmp_path = Path.Combine(folderPathOut, tempE);
+                                    var tmp_path = Path.Combine(folderPathOut, attachmentName);
 
                                     if (!Directory.Exists(folderPathOut))
                                     {
@@ -1984,9 +1984,9 @@ namespace ThunderbirdWizardforMac
 
                                     string tempExt = fileInfo.Extension;
 
-                                    string tempFileNameWithoutExtnsn = tempE;
+                                    string tempFileNameWithoutExtnsn = attachmentName;
 
-                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
 
                                     int tempFileNamingCounter = 0;
 
@@ -2140,42 +2140,42 @@ namespace ThunderbirdWizardforMac
                         {
                             foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                             {
-                                string tempE = string.Empty;
+                                string attachmentName = string.Empty;
 
                                 if (attachment.LongFileName != null)
                                 {
-                                    tempE = attachment.LongFileName;
+                                    attachmentName = attachment.LongFileName;
                                 }
                                 else if (attachment.DisplayName != null)
                                 {
-                                    tempE = attachment.DisplayName;
+                                    attachmentName = attachment.DisplayName;
                                 }
                                 else if (attachment.FileName != null)
                                 {
-                                    tempE = attachment.FileName;
+                                    attachmentName = attachment.FileName;
                                 }
 
-                                if (tempE.Length > 0)
+                                if (attachmentName.Length > 0)
                                 {
-                                    embedAttachemntList += tempE;
+                                    embedAttachemntList += attachmentName;
                                     embedAttachemntList += "; ";
                                 }
 
-                                tempE.Trim();
+                                attachmentName.Trim();
 
-                                tempE = tempE.Replace(':', '_');
-                                tempE = tempE.Replace('*', '_');
-                                tempE = tempE.Replace('?', '_');
-                                tempE = tempE.Replace('>', '_');
-                                tempE = tempE.Replace('<', '_');
-                                tempE = tempE.Replace('|', '_');
-                                tempE = tempE.Replace('"', '_');
-                                tempE = tempE.Replace('\\', '_');
-                                tempE = tempE.Replace('/', '_');
-                                tempE = tempE.Replace('\t', '_');
-                                tempE = tempE.Replace('\n', '_');
+                                attachmentName = attachmentName.Replace(':', '_');
+                                attachmentName = attachmentName.Replace('*', '_');
+                                attachmentName = attachmentName.Replace('?', '_');
+                                attachmentName = attachmentName.Replace('>', '_');
+                                attachmentName = attachmentName.Replace('<', '_');
+                                attachmentName = attachmentName.Replace('|', '_');
+                                attachmentName = attachmentName.Replace('"', '_');
+                                attachmentName = attachmentName.Replace('\\', '_');
+                                attachmentName = attachmentName.Replace('/', '_');
+                                attachmentName = attachmentName.Replace('\t', '_');
+                                attachmentName = attachmentName.Replace('\n', '_');
 
-                                var tmp_path = Path.Combine(folderPathOut, tempE);
+                                var tmp_path = Path.Combine(folderPathOut, attachmentName);
 
                                 if (!Directory.Exists(folderPathOut))
                                 {
@@ -2186,9 +2186,9 @@ namespace ThunderbirdWizardforMac
 
                                 string tempExt = fileInfo.Extension;
 
-                                string tempFileNameWithoutExtnsn = tempE;
+                                string tempFileNameWithoutExtnsn = attachmentName;
 
-                                if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                                if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
 
                                 int tempFileNamingCounter = 0;
 
@@ -2444,42 +2444,42 @@ namespace ThunderbirdWizardforMac
                             {
                                 foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                                 {
-                                    string tempE = string.Empty;
+                                    string attachmentName = string.Empty;
 
                                     if (attachment.LongFileName != null)
                                     {
-                                        tempE = attachment.LongFileName;
+                                        attachmentName = attachment.LongFileName;
                                     }
                                     else if (attachment.DisplayName != null)
                                     {
-                                        tempE = attachment.DisplayName;
+                                        attachmentName = attachment.DisplayName;
                                     }
                                     else if (attachment.FileName != null)
                                     {
-                                        tempE = attachment.FileName;
+                                        attachmentName = attachment.FileName;
                                     }
 
-                                    if (tempE.Length > 0)
+                                    if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += tempE;
+                                        embedAttachemntList += attachmentName;
                                         embedAttachemntList += "; ";
                                     }
 
-                                    tempE.Trim();
+                                    attachmentName.Trim();
 
-                                    tempE = tempE.Replace(':', '_');
-                                    tempE = tempE.Replace('*', '_');
-                                    tempE = tempE.Replace('?', '_');
-                                    tempE = tempE.Replace('>', '_');
-                                    tempE = tempE.Replace('<', '_');
-                                    tempE = tempE.Replace('|', '_');
-                                    tempE = tempE.Replace('"', '_');
-                                    tempE = tempE.Replace('\\', '_');
-                                    tempE = tempE.Replace('/', '_');
-                                    tempE = tempE.Replace('\t', '_');
-                                    tempE = tempE.Replace('\n', '_');
+                                    attachmentName = attachmentName.Replace(':', '_');
+                                    attachmentName = attachmentName.Replace('*', '_');
+                                    attachmentName = attachmentName.Replace('?', '_');
+                                    attachmentName = attachmentName.Replace('>', '_');
+                                    attachmentName = attachmentName.Replace('<', '_');
+                                    attachmentName = attachmentName.Replace('|', '_');
+                                    attachmentName = attachmentName.Replace('"', '_');
+                                    attachmentName = attachmentName.Replace('\\', '_');
+                                    attachmentName = attachmentName.Replace('/', '_');
+                                    attachmentName = attachmentName.Replace('\t', '_');
+                                    attachmentName = attachmentName.Replace('\n', '_');
 
-                                    var tmp_path = Path.Combine(folderPathOut, tempE);
+                                    var tmp_path = Path.Combine(folderPathOut, attachmentName);
 
                                     if (!Directory.Exists(folderPathOut))
                                     {
@@ -2490,9 +2490,9 @@ namespace ThunderbirdWizardforMac
 
                                     string tempExt = fileInfo.Extension;
 
-                                    string tempFileNameWithoutExtnsn = tempE;
+                                    string tempFileNameWithoutExtnsn = attachmentName;
 
-                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
 
                                     int tempFileNamingCounter = 0;
 
@@ -2610,42 +2610,42 @@ namespace ThunderbirdWizardforMac
                         {
                             foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                             {
-                                string tempE = string.Empty;
+                                string attachmentName = string.Empty;
 
                                 if (attachment.LongFileName != null)
                                 {
-                                    tempE = attachment.LongFileName;
+                                    attachmentName = attachment.LongFileName;
                                 }
                                 else if (attachment.DisplayName != null)
                                 {
-                                    tempE = attachment.DisplayName;
+                                    attachmentName = attachment.DisplayName;
                                 }
                                 else if (attachment.FileName != null)
                                 {
-                                    tempE = attachment.FileName;
+                                    attachmentName = attachment.FileName;
                                 }
 
-                                if (tempE.Length > 0)
+                                if (attachmentName.Length > 0)
                                 {
-                                    embedAttachemntList += tempE;
+                                    embedAttachemntList += attachmentName;
                                     embedAttachemntList += "; ";
                                 }
 
-                                tempE.Trim();
+                                attachmentName.Trim();
 
-                                tempE = tempE.Replace(':', '_');
-                                tempE = tempE.Replace('*', '_');
-                                tempE = tempE.Replace('?', '_');
-                                tempE = tempE.Replace('>', '_');
-                                tempE = tempE.Replace('<', '_');
-                                tempE = tempE.Replace('|', '_');
-                                tempE = tempE.Replace('"', '_');
-                                tempE = tempE.Replace('\\', '_');
-                                tempE = tempE.Replace('/', '_');
-                                tempE = tempE.Replace('\t', '_');
-                                tempE = tempE.Replace('\n', '_');
+                                attachmentName = attachmentName.Replace(':', '_');
+                                attachmentName = attachmentName.Replace('*', '_');
+                                attachmentName = attachmentName.Replace('?', '_');
+                                attachmentName = attachmentName.Replace('>', '_');
+                                attachmentName = attachmentName.Replace('<', '_');
+                                attachmentName = attachmentName.Replace('|', '_');
+                                attachmentName = attachmentName.Replace('"', '_');
+                                attachmentName = attachmentName.Replace('\\', '_');
+                                attachmentName = attachmentName.Replace('/', '_');
+                                attachmentName = attachmentName.Replace('\t', '_');
+                                attachmentName = attachmentName.Replace('\n', '_');
 
-                                var tmp_path = Path.Combine(folderPathOut, tempE);
+                                var tmp_path = Path.Combine(folderPathOut, attachmentName);
 
                                 if (!Directory.Exists(folderPathOut))
                                 {
@@ -2656,9 +2656,9 @@ namespace ThunderbirdWizardforMac
 
                                 string tempExt = fileInfo.Extension;
 
-                                string tempFileNameWithoutExtnsn = tempE;
+                                string tempFileNameWithoutExtnsn = attachmentName;
 
-                                if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                                if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
 
                                 int tempFileNamingCounter = 0;
 
@@ -2857,42 +2857,42 @@ namespace ThunderbirdWizardforMac
                             {
                                 foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                                 {
-                                    string tempE = string.Empty;
+                                    string attachmentName = string.Empty;
 
                                     if (attachment.LongFileName != null)
                                     {
-                                        tempE = attachment.LongFileName;
+                                        attachmentName = attachment.LongFileName;
                                     }
                                     else if (attachment.DisplayName != null)
                                     {
-                                        tempE = attachment.DisplayName;
+                                        attachmentName = attachment.DisplayName;
                                     }
                                     else if (attachment.FileName != null)
                                     {
-                                        tempE = attachment.FileName;
+                                        attachmentName = attachment.FileName;
                                     }
 
-                                    if (tempE.Length > 0)
+                                    if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += tempE;
+                                        embedAttachemntList += attachmentName;
                                         embedAttachemntList += "; ";
                                     }
 
-                                    tempE.Trim();
+                                    attachmentName.Trim();
 
-                                    tempE = tempE.Replace(':', '_');
-                                    tempE = tempE.Replace('*', '_');
-                                    tempE = tempE.Replace('?', '_');
-                                    tempE = tempE.Replace('>', '_');
-                                    tempE = tempE.Replace('<', '_');
-                                    tempE = tempE.Replace('|', '_');
-                                    tempE = tempE.Replace('"', '_');
-                                    tempE = tempE.Replace('\\', '_');
-                                    tempE = tempE.Replace('/', '_');
-                                    tempE = tempE.Replace('\t', '_');
-                                    tempE = tempE.Replace('\n', '_');
+                                    attachmentName = attachmentName.Replace(':', '_');
+                                    attachmentName = attachmentName.Replace('*', '_');
+                                    attachmentName = attachmentName.Replace('?', '_');
+                                    attachmentName = attachmentName.Replace('>', '_');
+                                    attachmentName = attachmentName.Replace('<', '_');
+                                    attachmentName = attachmentName.Replace('|', '_');
+                                    attachmentName = attachmentName.Replace('"', '_');
+                                    attachmentName = attachmentName.Replace('\\', '_');
+                                    attachmentName = attachmentName.Replace('/', '_');
+                                    attachmentName = attachmentName.Replace('\t', '_');
+                                    attachmentName = attachmentName.Replace('\n', '_');
 
-                                    var tmp_path = Path.Combine(folderPathOut, tempE);
+                                    var tmp_path = Path.Combine(folderPathOut, attachmentName);
 
                                     if (!Directory.Exists(folderPathOut))
                                     {
@@ -2903,9 +2903,9 @@ namespace ThunderbirdWizardforMac
 
                                     string tempExt = fileInfo.Extension;
 
-                                    string tempFileNameWithoutExtnsn = tempE;
+                                    string tempFileNameWithoutExtnsn = attachmentName;
 
-                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
 
                                     int tempFileNamingCounter = 0;
 
@@ -3023,42 +3023,42 @@ namespace ThunderbirdWizardforMac
                         {
                             foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                             {
-                                string tempE = string.Empty;
+                                string attachmentName = string.Empty;
 
                                 if (attachment.LongFileName != null)
                                 {
-                                    tempE = attachment.LongFileName;
+                                    attachmentName = attachment.LongFileName;
                                 }
                                 else if (attachment.DisplayName != null)
                                 {
-                                    tempE = attachment.DisplayName;
+                                    attachmentName = attachment.DisplayName;
                                 }
                                 else if (attachment.FileName != null)
                                 {
-                                    tempE = attachment.FileName;
+                                    attachmentName = attachment.FileName;
                                 }
 
-                                if (tempE.Length > 0)
+                                if (attachmentName.Length > 0)
                                 {
-                                    embedAttachemntList += tempE;
+                                    embedAttachemntList += attachmentName;
                                     embedAttachemntList += "; ";
                                 }
 
-                                tempE.Trim();
+                                attachmentName.Trim();
 
-                                tempE = tempE.Replace(':', '_');
-                                tempE = tempE.Replace('*', '_');
-                                tempE = tempE.Replace('?', '_');
-                                tempE = tempE.Replace('>', '_');
-                                tempE = tempE.Replace('<', '_');
-                                tempE = tempE.Replace('|', '_');
-                                tempE = tempE.Replace('"', '_');
-                                tempE = tempE.Replace('\\', '_');
-                                tempE = tempE.Replace('/', '_');
-                                tempE = tempE.Replace('\t', '_');
-                                tempE = tempE.Replace('\n', '_');
+                                attachmentName = attachmentName.Replace(':', '_');
+                                attachmentName = attachmentName.Replace('*', '_');
+                                attachmentName = attachmentName.Replace('?', '_');
+                                attachmentName = attachmentName.Replace('>', '_');
+                                attachmentName = attachmentName.Replace('<', '_');
+                                attachmentName = attachmentName.Replace('|', '_');
+                                attachmentName = attachmentName.Replace('"', '_');
+                                attachmentName = attachmentName.Replace('\\', '_');
+                                attachmentName = attachmentName.Replace('/', '_');
+                                attachmentName = attachmentName.Replace('\t', '_');
+                                attachmentName = attachmentName.Replace('\n', '_');
 
-                                var tmp_path = Path.Combine(folderPathOut, tempE);
+                                var tmp_path = Path.Combine(folderPathOut, attachmentName);
 
                                 if (!Directory.Exists(folderPathOut))
                                 {
@@ -3069,9 +3069,9 @@ namespace ThunderbirdWizardforMac
 
                                 string tempExt = fileInfo.Extension;
 
-                                string tempFileNameWithoutExtnsn = tempE;
+                                string tempFileNameWithoutExtnsn = attachmentName;
 
-                                if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                                if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
 
                                 int tempFileNamingCounter = 0;
 
@@ -3239,43 +3239,43 @@ namespace ThunderbirdWizardforMac
                             {
                                 foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                                 {
-                                    string tempE = string.Empty;
+                                    string attachmentName = string.Empty;
 
                                     if (attachment.LongFileName != null)
                                     {
-                                        tempE = attachment.LongFileName;
+                                        attachmentName = attachment.LongFileName;
                                     }
                                     else if (attachment.DisplayName != null)
                                     {
-                                        tempE = attachment.DisplayName;
+                                        attachmentName = attachment.DisplayName;
                                     }
                                     else if (attachment.FileName != null)
                                     {
-                                        tempE = attachment.FileName;
+                                        attachmentName = attachment.FileName;
                                     }
 
-                                    if (tempE.Length > 0)
+                                    if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += tempE;
+                                        embedAttachemntList += attachmentName;
                                         embedAttachemntList += "; ";
                                     }
 
-                                    tempE.Trim();
+                                    attachmentName.Trim();
 
-                                    tempE = tempE.Replace(':', '_');
-                                    tempE = tempE.Replace('*', '_');
-                                    tempE = tempE.Replace('?', '_');
-                                    tempE = tempE.Replace('>', '_');
-                                    tempE = tempE.Replace('<', '_');
-                                    tempE = tempE.Replace('|', '_');
-                                    tempE = tempE.Replace('"', '_');
-                                    tempE = tempE.Replace('\\', '_');
-                                    tempE = tempE.Replace('/', '_');
-                                    tempE = tempE.Replace('\t', '_');
-                                    tempE = tempE.Replace('\n', '_');
+                                    attachmentName = attachmentName.Replace(':', '_');
+                                    attachmentName = attachmentName.Replace('*', '_');
+                                    attachmentName = attachmentName.Replace('?', '_');
+                                    attachmentName = attachmentName.Replace('>', '_');
+                                    attachmentName = attachmentName.Replace('<', '_');
+                                    attachmentName = attachmentName.Replace('|', '_');
+                                    attachmentName = attachmentName.Replace('"', '_');
+                                    attachmentName = attachmentName.Replace('\\', '_');
+                                    attachmentName = attachmentName.Replace('/', '_');
+                                    attachmentName = attachmentName.Replace('\t', '_');
+                                    attachmentName = attachmentName.Replace('\n', '_');
 
                                     var tmp_path = Path.Combine(destinationFolder, "Attachments");
-                                    tmp_path = Path.Combine(tmp_path, tempE);
+                                    tmp_path = Path.Combine(tmp_path, attachmentName);
                                     if (!Directory.Exists(Path.Combine(destinationFolder, "Attachments")))
                                     {
                                         Directory.CreateDirectory(Path.Combine(destinationFolder, "Attachments"));
@@ -3285,9 +3285,9 @@ namespace ThunderbirdWizardforMac
 
                                     string tempExt = fileInfo.Extension;
                                     
-                                    string tempFileNameWithoutExtnsn = tempE;
+                                    string tempFileNameWithoutExtnsn = attachmentName;
                                     
-                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
                                     
                                     int tempFileNamingCounter = 0; 
                                     
@@ -3361,43 +3361,43 @@ namespace ThunderbirdWizardforMac
                     {
                         foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                         {
-                            string tempE = string.Empty;
+                            string attachmentName = string.Empty;
 
                             if (attachment.LongFileName != null)
                             {
-                                tempE = attachment.LongFileName;
+                                attachmentName = attachment.LongFileName;
                             }
                             else if (attachment.DisplayName != null)
                             {
-                                tempE = attachment.DisplayName;
+                                attachmentName = attachment.DisplayName;
                             }
                             else if (attachment.FileName != null)
                             {
-                                tempE = attachment.FileName;
+                                attachmentName = attachment.FileName;
                             }
 
-                            if (tempE.Length > 0)
+                            if (attachmentName.Length > 0)
                             {
-                                embedAttachemntList += tempE;
+                                embedAttachemntList += attachmentName;
                                 embedAttachemntList += "; ";
                             }
 
-                            tempE.Trim();
+                            attachmentName.Trim();
 
-                            tempE = tempE.Replace(':', '_');
-                            tempE = tempE.Replace('*', '_');
-                            tempE = tempE.Replace('?', '_');
-                            tempE = tempE.Replace('>', '_');
-                            tempE = tempE.Replace('<', '_');
-                            tempE = tempE.Replace('|', '_');
-                            tempE = tempE.Replace('"', '_');
-                            tempE = tempE.Replace('\\', '_');
-                            tempE = tempE.Replace('/', '_');
-                            tempE = tempE.Replace('\t', '_');
-                            tempE = tempE.Replace('\n', '_');
+                            attachmentName = attachmentName.Replace(':', '_');
+                            attachmentName = attachmentName.Replace('*', '_');
+                            attachmentName = attachmentName.Replace('?', '_');
+                            attachmentName = attachmentName.Replace('>', '_');
+                            attachmentName = attachmentName.Replace('<', '_');
+                            attachmentName = attachmentName.Replace('|', '_');
+                            attachmentName = attachmentName.Replace('"', '_');
+                            attachmentName = attachmentName.Replace('\\', '_');
+                            attachmentName = attachmentName.Replace('/', '_');
+                            attachmentName = attachmentName.Replace('\t', '_');
+                            attachmentName = attachmentName.Replace('\n', '_');
 
                             var tmp_path = Path.Combine(destinationFolder, "Attachments");
-                            tmp_path = Path.Combine(tmp_path, tempE);
+                            tmp_path = Path.Combine(tmp_path, attachmentName);
                             if (!Directory.Exists(Path.Combine(destinationFolder, "Attachments")))
                             {
                                 Directory.CreateDirectory(Path.Combine(destinationFolder, "Attachments"));
@@ -3407,9 +3407,9 @@ namespace ThunderbirdWizardforMac
 
                             string tempExt = fileInfo.Extension;
                     
-                            string tempFileNameWithoutExtnsn = tempE;
+                            string tempFileNameWithoutExtnsn = attachmentName;
                     
-                            if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                            if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
                     
                             int tempFileNamingCounter = 0; 
                     
@@ -3541,43 +3541,43 @@ namespace ThunderbirdWizardforMac
                             {
                                 foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                                 {
-                                    string tempE = string.Empty;
+                                    string attachmentName = string.Empty;
 
                                     if (attachment.LongFileName != null)
                                     {
-                                        tempE = attachment.LongFileName;
+                                        attachmentName = attachment.LongFileName;
                                     }
                                     else if (attachment.DisplayName != null)
                                     {
-                                        tempE = attachment.DisplayName;
+                                        attachmentName = attachment.DisplayName;
                                     }
                                     else if (attachment.FileName != null)
                                     {
-                                        tempE = attachment.FileName;
+                                        attachmentName = attachment.FileName;
                                     }
 
-                                    if (tempE.Length > 0)
+                                    if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += tempE;
+                                        embedAttachemntList += attachmentName;
                                         embedAttachemntList += "; ";
                                     }
 
-                                    tempE.Trim();
+                                    attachmentName.Trim();
 
-                                    tempE = tempE.Replace(':', '_');
-                                    tempE = tempE.Replace('*', '_');
-                                    tempE = tempE.Replace('?', '_');
-                                    tempE = tempE.Replace('>', '_');
-                                    tempE = tempE.Replace('<', '_');
-                                    tempE = tempE.Replace('|', '_');
-                                    tempE = tempE.Replace('"', '_');
-                                    tempE = tempE.Replace('\\', '_');
-                                    tempE = tempE.Replace('/', '_');
-                                    tempE = tempE.Replace('\t', '_');
-                                    tempE = tempE.Replace('\n', '_');
+                                    attachmentName = attachmentName.Replace(':', '_');
+                                    attachmentName = attachmentName.Replace('*', '_');
+                                    attachmentName = attachmentName.Replace('?', '_');
+                                    attachmentName = attachmentName.Replace('>', '_');
+                                    attachmentName = attachmentName.Replace('<', '_');
+                                    attachmentName = attachmentName.Replace('|', '_');
+                                    attachmentName = attachmentName.Replace('"', '_');
+                                    attachmentName = attachmentName.Replace('\\', '_');
+                                    attachmentName = attachmentName.Replace('/', '_');
+                                    attachmentName = attachmentName.Replace('\t', '_');
+                                    attachmentName = attachmentName.Replace('\n', '_');
 
                                     var tmp_path = Path.Combine(destinationFolder, "Attachments");
-                                    tmp_path = Path.Combine(tmp_path, tempE);
+                                    tmp_path = Path.Combine(tmp_path, attachmentName);
                                     if (!Directory.Exists(Path.Combine(destinationFolder, "Attachments")))
                                     {
                                         Directory.CreateDirectory(Path.Combine(destinationFolder, "Attachments"));
@@ -3587,9 +3587,9 @@ namespace ThunderbirdWizardforMac
 
                                     string tempExt = fileInfo.Extension;
                                     
-                                    string tempFileNameWithoutExtnsn = tempE;
+                                    string tempFileNameWithoutExtnsn = attachmentName;
                                     
-                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                                    if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
                                     
                                     int tempFileNamingCounter = 0; 
                                     
@@ -3675,43 +3675,43 @@ namespace ThunderbirdWizardforMac
                         {
                             foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
                             {
-                                string tempE = string.Empty;
+                                string attachmentName = string.Empty;
 
                                 if (attachment.LongFileName != null)
                                 {
-                                    tempE = attachment.LongFileName;
+                                    attachmentName = attachment.LongFileName;
                                 }
                                 else if (attachment.DisplayName != null)
                                 {
-                                    tempE = attachment.DisplayName;
+                                    attachmentName = attachment.DisplayName;
                                 }
                                 else if (attachment.FileName != null)
                                 {
-                                    tempE = attachment.FileName;
+                                    attachmentName = attachment.FileName;
                                 }
 
-                                if (tempE.Length > 0)
+                                if (attachmentName.Length > 0)
                                 {
-                                    embedAttachemntList += tempE;
+                                    embedAttachemntList += attachmentName;
                                     embedAttachemntList += "; ";
                                 }
 
-                                tempE.Trim();
+                                attachmentName.Trim();
 
-                                tempE = tempE.Replace(':', '_');
-                                tempE = tempE.Replace('*', '_');
-                                tempE = tempE.Replace('?', '_');
-                                tempE = tempE.Replace('>', '_');
-                                tempE = tempE.Replace('<', '_');
-                                tempE = tempE.Replace('|', '_');
-                                tempE = tempE.Replace('"', '_');
-                                tempE = tempE.Replace('\\', '_');
-                                tempE = tempE.Replace('/', '_');
-                                tempE = tempE.Replace('\t', '_');
-                                tempE = tempE.Replace('\n', '_');
+                                attachmentName = attachmentName.Replace(':', '_');
+                                attachmentName = attachmentName.Replace('*', '_');
+                                attachmentName = attachmentName.Replace('?', '_');
+                                attachmentName = attachmentName.Replace('>', '_');
+                                attachmentName = attachmentName.Replace('<', '_');
+                                attachmentName = attachmentName.Replace('|', '_');
+                                attachmentName = attachmentName.Replace('"', '_');
+                                attachmentName = attachmentName.Replace('\\', '_');
+                                attachmentName = attachmentName.Replace('/', '_');
+                                attachmentName = attachmentName.Replace('\t', '_');
+                                attachmentName = attachmentName.Replace('\n', '_');
 
                                 var tmp_path = Path.Combine(destinationFolder, "Attachments");
-                                tmp_path = Path.Combine(tmp_path, tempE);
+                                tmp_path = Path.Combine(tmp_path, attachmentName);
                                 if (!Directory.Exists(Path.Combine(destinationFolder, "Attachments")))
                                 {
                                     Directory.CreateDirectory(Path.Combine(destinationFolder, "Attachments"));
@@ -3721,9 +3721,9 @@ namespace ThunderbirdWizardforMac
 
                                 string tempExt = fileInfo.Extension;
                                 
-                                string tempFileNameWithoutExtnsn = tempE;
+                                string tempFileNameWithoutExtnsn = attachmentName;
                                 
-                                if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = tempE.Substring(0, tempE.Length - tempExt.Length); } else { tempExt = ""; }
+                                if (tempExt.Length > 0){ tempFileNameWithoutExtnsn = attachmentName.Substring(0, attachmentName.Length - tempExt.Length); } else { tempExt = ""; }
                                 
                                 int tempFileNamingCounter = 0; 
                                 
