@@ -346,10 +346,10 @@ namespace ThunderbirdWizardforMac
 
                         out_message = MailMessage.Load(variables.selectedFiles[i].FullPath);
 
-                        MapiMessage outMapiMessageTest = MapiMessage.FromMailMessage(out_message);
+                        MapiMessage outMapiMessage = MapiMessage.FromMailMessage(out_message);
 
                         variables.item = out_message.Subject;
-                        distinationFolderInfo.AddMessage(outMapiMessageTest);
+                        distinationFolderInfo.AddMessage(outMapiMessage);
 
                         variables.emailCount = variables.emailCount + 1;
 
@@ -429,7 +429,7 @@ namespace ThunderbirdWizardforMac
                     {
                         try
                         {
-                            MapiCalendar orgMapiContact = null;
+                            MapiCalendar orgMapiCalendar = null;
 
                             byte[] utf8Bytes = File.ReadAllBytes(variables.selectedFiles[i].FullPath);
                             string getBytes = System.Text.Encoding.UTF8.GetString(utf8Bytes);
@@ -472,20 +472,20 @@ namespace ThunderbirdWizardforMac
                                         {
                                             Appointment tempAppointment = Appointment.Load(temfolderNameFro);
 
-                                            MailMessage tempTestMessage = new MailMessage();
+                                            MailMessage tempRequestMessage = new MailMessage();
                                             try
                                             {
-                                                tempTestMessage.AddAlternateView(tempAppointment.RequestApointment());
-                                                orgMapiContact = (MapiCalendar)MapiMessage.FromMailMessage(tempTestMessage, MapiConversionOptions.UnicodeFormat).ToMapiMessageItem();
+                                                tempRequestMessage.AddAlternateView(tempAppointment.RequestApointment());
+                                                orgMapiCalendar = (MapiCalendar)MapiMessage.FromMailMessage(tempRequestMessage, MapiConversionOptions.UnicodeFormat).ToMapiMessageItem();
                                             }
                                             catch
                                             {
-                                                orgMapiContact = null;
+                                                orgMapiCalendar = null;
                                             }
 
                                             if (variables.productType == "1")
                                             {
-                                                try { orgMapiContact.Subject = "DEMO " + orgMapiContact.Subject; } catch { }
+                                                try { orgMapiCalendar.Subject = "DEMO " + orgMapiCalendar.Subject; } catch { }
                                             }
 
                                             try
@@ -505,7 +505,7 @@ namespace ThunderbirdWizardforMac
                                                             MapiCalendarAttendees att = new MapiCalendarAttendees();
                                                             att.AppointmentRecipients = allRecipients;
                                                             att.ResponseRequested = false;
-                                                            orgMapiContact.Attendees = att;
+                                                            orgMapiCalendar.Attendees = att;
                                                         }
                                                     }
                                                 }
@@ -538,13 +538,13 @@ namespace ThunderbirdWizardforMac
                                                         rootfolder = tempPSTFolderInfo2;
                                                     }
 
-                                                    rootfolder.AddMapiMessageItem(orgMapiContact);
+                                                    rootfolder.AddMapiMessageItem(orgMapiCalendar);
 
                                                     try
                                                     {
                                                         variables.calendarCount = variables.calendarCount + 1;
                                                         variables.totCalendarCountlist.Insert(variables.fileCount, variables.calendarCount);
-                                                        variables.item = "Calendar item - " + orgMapiContact.Subject;
+                                                        variables.item = "Calendar item - " + orgMapiCalendar.Subject;
                                                     }
                                                     catch { }
                                                     continue;
@@ -580,9 +580,9 @@ namespace ThunderbirdWizardforMac
 
                                                     tempFilePathAll = destinationFolder2 + "/" + "AllCalendars" + ".ics";
 
-                                                    if (orgMapiContact != null)
+                                                    if (orgMapiCalendar != null)
                                                     {
-                                                        orgMapiContact.Save(tempFilePath, AppointmentSaveFormat.Ics);
+                                                        orgMapiCalendar.Save(tempFilePath, AppointmentSaveFormat.Ics);
 
                                                         try
                                                         {
@@ -600,7 +600,7 @@ namespace ThunderbirdWizardforMac
                                                             {
                                                                 variables.calendarCount = variables.calendarCount + 1;
                                                                 variables.totCalendarCountlist.Insert(variables.fileCount, variables.calendarCount);
-                                                                variables.item = "Calendar item - " + orgMapiContact.Subject;
+                                                                variables.item = "Calendar item - " + orgMapiCalendar.Subject;
                                                             }
                                                             catch { }
                                                         }
@@ -701,18 +701,18 @@ namespace ThunderbirdWizardforMac
                                         if (File.Exists(temfolderNameFro))
                                         {
                                             ContactsClass fnlContact = new ContactsClass();
-                                            MapiContact orgMapiContact1 = MapiContact.FromVCard(temfolderNameFro, System.Text.Encoding.UTF8);
+                                            MapiContact orgMapiContact = MapiContact.FromVCard(temfolderNameFro, System.Text.Encoding.UTF8);
 
-                                            string strfullName = orgMapiContact1.NameInfo.DisplayName;
-                                            string strCompany = orgMapiContact1.ProfessionalInfo.CompanyName;
+                                            string strfullName = orgMapiContact.NameInfo.DisplayName;
+                                            string strCompany = orgMapiContact.ProfessionalInfo.CompanyName;
                                             string strEmail = string.Empty;
                                             string tempStrEmail1 = string.Empty;
                                             string tempStrEmail2 = string.Empty;
                                             string tempStrEmail3 = string.Empty;
 
-                                            try { tempStrEmail1 = (orgMapiContact1.ElectronicAddresses.Email1 == null) ? "" : Convert.ToString(orgMapiContact1.ElectronicAddresses.Email1.EmailAddress); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.011"); }
-                                            try { tempStrEmail2 = (orgMapiContact1.ElectronicAddresses.Email2 == null) ? "" : Convert.ToString(orgMapiContact1.ElectronicAddresses.Email2.EmailAddress); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.012"); }
-                                            try { tempStrEmail3 = (orgMapiContact1.ElectronicAddresses.Email3 == null) ? "" : Convert.ToString(orgMapiContact1.ElectronicAddresses.Email3.EmailAddress); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.013"); }
+                                            try { tempStrEmail1 = (orgMapiContact.ElectronicAddresses.Email1 == null) ? "" : Convert.ToString(orgMapiContact.ElectronicAddresses.Email1.EmailAddress); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.011"); }
+                                            try { tempStrEmail2 = (orgMapiContact.ElectronicAddresses.Email2 == null) ? "" : Convert.ToString(orgMapiContact.ElectronicAddresses.Email2.EmailAddress); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.012"); }
+                                            try { tempStrEmail3 = (orgMapiContact.ElectronicAddresses.Email3 == null) ? "" : Convert.ToString(orgMapiContact.ElectronicAddresses.Email3.EmailAddress); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.013"); }
 
                                             if (tempStrEmail1 == null)
                                             {
@@ -729,31 +729,31 @@ namespace ThunderbirdWizardforMac
 
                                             if (tempStrEmail1 != string.Empty && tempStrEmail2 != string.Empty && tempStrEmail3 != string.Empty)
                                             {
-                                                strEmail = Convert.ToString(orgMapiContact1.ElectronicAddresses.Email1.EmailAddress) + "  , " + Convert.ToString(orgMapiContact1.ElectronicAddresses.Email2.EmailAddress) + " ,  " + Convert.ToString(orgMapiContact1.ElectronicAddresses.Email3.EmailAddress);
+                                                strEmail = Convert.ToString(orgMapiContact.ElectronicAddresses.Email1.EmailAddress) + "  , " + Convert.ToString(orgMapiContact.ElectronicAddresses.Email2.EmailAddress) + " ,  " + Convert.ToString(orgMapiContact.ElectronicAddresses.Email3.EmailAddress);
                                             }
                                             else if (tempStrEmail1 != string.Empty && tempStrEmail2 != string.Empty && tempStrEmail3 == string.Empty)
                                             {
-                                                strEmail = Convert.ToString(orgMapiContact1.ElectronicAddresses.Email1.EmailAddress) + "  , " + Convert.ToString(orgMapiContact1.ElectronicAddresses.Email2.EmailAddress);
+                                                strEmail = Convert.ToString(orgMapiContact.ElectronicAddresses.Email1.EmailAddress) + "  , " + Convert.ToString(orgMapiContact.ElectronicAddresses.Email2.EmailAddress);
                                             }
                                             else if (tempStrEmail1 != string.Empty && tempStrEmail2 == string.Empty && tempStrEmail3 != string.Empty)
                                             {
-                                                strEmail = Convert.ToString(orgMapiContact1.ElectronicAddresses.Email1.EmailAddress) + "  , " + Convert.ToString(orgMapiContact1.ElectronicAddresses.Email3.EmailAddress);
+                                                strEmail = Convert.ToString(orgMapiContact.ElectronicAddresses.Email1.EmailAddress) + "  , " + Convert.ToString(orgMapiContact.ElectronicAddresses.Email3.EmailAddress);
                                             }
                                             else if (tempStrEmail1 == string.Empty && tempStrEmail2 != string.Empty && tempStrEmail3 != string.Empty)
                                             {
-                                                strEmail = Convert.ToString(orgMapiContact1.ElectronicAddresses.Email2.EmailAddress) + "  , " + Convert.ToString(orgMapiContact1.ElectronicAddresses.Email3.EmailAddress);
+                                                strEmail = Convert.ToString(orgMapiContact.ElectronicAddresses.Email2.EmailAddress) + "  , " + Convert.ToString(orgMapiContact.ElectronicAddresses.Email3.EmailAddress);
                                             }
                                             else if (tempStrEmail1 != string.Empty && tempStrEmail2 == string.Empty && tempStrEmail3 == string.Empty)
                                             {
-                                                strEmail = Convert.ToString(orgMapiContact1.ElectronicAddresses.Email1.EmailAddress);
+                                                strEmail = Convert.ToString(orgMapiContact.ElectronicAddresses.Email1.EmailAddress);
                                             }
                                             else if (tempStrEmail1 == string.Empty && tempStrEmail2 != string.Empty && tempStrEmail3 == string.Empty)
                                             {
-                                                strEmail = Convert.ToString(orgMapiContact1.ElectronicAddresses.Email2.EmailAddress);
+                                                strEmail = Convert.ToString(orgMapiContact.ElectronicAddresses.Email2.EmailAddress);
                                             }
                                             else if (tempStrEmail1 == string.Empty && tempStrEmail2 == string.Empty && tempStrEmail3 != string.Empty)
                                             {
-                                                strEmail = Convert.ToString(orgMapiContact1.ElectronicAddresses.Email3.EmailAddress);
+                                                strEmail = Convert.ToString(orgMapiContact.ElectronicAddresses.Email3.EmailAddress);
                                             }
                                             else if (tempStrEmail1 == string.Empty && tempStrEmail2 == string.Empty && tempStrEmail3 == string.Empty)
                                             {
@@ -767,11 +767,11 @@ namespace ThunderbirdWizardforMac
                                             string strBusiness2PhoneNumber = string.Empty;
                                             string strBusinessPhoneNo = string.Empty;
 
-                                            try { strJobTitle = orgMapiContact1.ProfessionalInfo.Title; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.014"); }
-                                            try { strWebPageAddress = orgMapiContact1.PersonalInfo.BusinessHomePage; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.015"); }
-                                            try { strBusinessAddress = orgMapiContact1.PhysicalAddresses.WorkAddress.Address; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.016"); }
-                                            try { strBusinessPhoneNumber = Convert.ToString(orgMapiContact1.Telephones.BusinessTelephoneNumber); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.017"); }
-                                            try { strBusiness2PhoneNumber = Convert.ToString(orgMapiContact1.Telephones.Business2TelephoneNumber); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.018"); }
+                                            try { strJobTitle = orgMapiContact.ProfessionalInfo.Title; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.014"); }
+                                            try { strWebPageAddress = orgMapiContact.PersonalInfo.BusinessHomePage; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.015"); }
+                                            try { strBusinessAddress = orgMapiContact.PhysicalAddresses.WorkAddress.Address; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.016"); }
+                                            try { strBusinessPhoneNumber = Convert.ToString(orgMapiContact.Telephones.BusinessTelephoneNumber); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.017"); }
+                                            try { strBusiness2PhoneNumber = Convert.ToString(orgMapiContact.Telephones.Business2TelephoneNumber); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.018"); }
 
                                             if (strBusinessPhoneNumber == null)
                                             {
@@ -785,22 +785,22 @@ namespace ThunderbirdWizardforMac
 
                                             if (strBusinessPhoneNumber != string.Empty && strBusiness2PhoneNumber != string.Empty)
                                             {
-                                                strBusinessPhoneNo = Convert.ToString(orgMapiContact1.Telephones.BusinessTelephoneNumber) + " , " + orgMapiContact1.Telephones.Business2TelephoneNumber;
+                                                strBusinessPhoneNo = Convert.ToString(orgMapiContact.Telephones.BusinessTelephoneNumber) + " , " + orgMapiContact.Telephones.Business2TelephoneNumber;
                                             }
                                             else if (strBusinessPhoneNumber == string.Empty && strBusiness2PhoneNumber != string.Empty)
                                             {
-                                                strBusinessPhoneNo = Convert.ToString(orgMapiContact1.Telephones.Business2TelephoneNumber);
+                                                strBusinessPhoneNo = Convert.ToString(orgMapiContact.Telephones.Business2TelephoneNumber);
                                             }
                                             if (strBusinessPhoneNumber != string.Empty && strBusiness2PhoneNumber == string.Empty)
                                             {
-                                                strBusinessPhoneNo = Convert.ToString(orgMapiContact1.Telephones.BusinessTelephoneNumber);
+                                                strBusinessPhoneNo = Convert.ToString(orgMapiContact.Telephones.BusinessTelephoneNumber);
                                             }
 
                                             string strHomePhoneNumber = string.Empty;
                                             string strHome2PhoneNumber = string.Empty;
 
-                                            try { strHomePhoneNumber = orgMapiContact1.Telephones.HomeTelephoneNumber; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.019"); }
-                                            try { strHome2PhoneNumber = orgMapiContact1.Telephones.Home2TelephoneNumber; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.020"); }
+                                            try { strHomePhoneNumber = orgMapiContact.Telephones.HomeTelephoneNumber; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.019"); }
+                                            try { strHome2PhoneNumber = orgMapiContact.Telephones.Home2TelephoneNumber; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.020"); }
 
                                             if (strHomePhoneNumber == null)
                                             {
@@ -815,24 +815,24 @@ namespace ThunderbirdWizardforMac
 
                                             if (strHomePhoneNumber != string.Empty && strHome2PhoneNumber != string.Empty)
                                             {
-                                                strHomePhoneNo = Convert.ToString(orgMapiContact1.Telephones.HomeTelephoneNumber) + " , " + Convert.ToString(orgMapiContact1.Telephones.Home2TelephoneNumber);
+                                                strHomePhoneNo = Convert.ToString(orgMapiContact.Telephones.HomeTelephoneNumber) + " , " + Convert.ToString(orgMapiContact.Telephones.Home2TelephoneNumber);
                                             }
                                             else if (strHomePhoneNumber != string.Empty && strHome2PhoneNumber == string.Empty)
                                             {
-                                                strHomePhoneNo = Convert.ToString(orgMapiContact1.Telephones.HomeTelephoneNumber);
+                                                strHomePhoneNo = Convert.ToString(orgMapiContact.Telephones.HomeTelephoneNumber);
                                             }
                                             else if (strHomePhoneNumber == string.Empty && strHome2PhoneNumber != string.Empty)
                                             {
-                                                strHomePhoneNo = Convert.ToString(orgMapiContact1.Telephones.Home2TelephoneNumber);
+                                                strHomePhoneNo = Convert.ToString(orgMapiContact.Telephones.Home2TelephoneNumber);
                                             }
 
                                             string tempBusinessFaxNo = string.Empty;
                                             string tempMobilePhoneNo = string.Empty;
                                             string tempHomeAddress = string.Empty;
 
-                                            try { tempBusinessFaxNo = (orgMapiContact1.ElectronicAddresses.BusinessFax == null) ? "" : orgMapiContact1.ElectronicAddresses.BusinessFax.FaxNumber; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.021"); }
-                                            try { tempMobilePhoneNo = orgMapiContact1.Telephones.MobileTelephoneNumber; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.022"); }
-                                            try { tempHomeAddress = orgMapiContact1.PhysicalAddresses.HomeAddress.Address; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.023"); }
+                                            try { tempBusinessFaxNo = (orgMapiContact.ElectronicAddresses.BusinessFax == null) ? "" : orgMapiContact.ElectronicAddresses.BusinessFax.FaxNumber; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.021"); }
+                                            try { tempMobilePhoneNo = orgMapiContact.Telephones.MobileTelephoneNumber; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.022"); }
+                                            try { tempHomeAddress = orgMapiContact.PhysicalAddresses.HomeAddress.Address; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.023"); }
 
                                             if(strfullName == null || strfullName.Trim() == string.Empty)
                                             {
@@ -913,7 +913,7 @@ namespace ThunderbirdWizardforMac
                                                 File.Delete(temfolderNameFro2);
                                             }
 
-                                            orgMapiContact1.Save(temfolderNameFro2, ContactSaveFormat.Msg);
+                                            orgMapiContact.Save(temfolderNameFro2, ContactSaveFormat.Msg);
                                             MailMessage orgMessage = MailMessage.Load(temfolderNameFro2);
                                             MapiMessage orgMapiMessage = MapiMessage.FromFile(temfolderNameFro2);
 
@@ -1038,13 +1038,13 @@ namespace ThunderbirdWizardforMac
                                                         rootfolder = tempPSTFolderInfo2;
                                                     }
 
-                                                    rootfolder.AddMapiMessageItem(orgMapiContact1);
+                                                    rootfolder.AddMapiMessageItem(orgMapiContact);
 
                                                     try
                                                     {
                                                         variables.contactCount = variables.contactCount + 1;
                                                         variables.totContactCountlist.Insert(variables.fileCount, variables.contactCount);
-                                                        variables.item = "Contact - " + orgMapiContact1.Subject;
+                                                        variables.item = "Contact - " + orgMapiContact.Subject;
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -1109,7 +1109,7 @@ namespace ThunderbirdWizardforMac
                                                             {
                                                                 variables.contactCount = variables.contactCount + 1;
                                                                 variables.totContactCountlist.Insert(variables.fileCount, variables.contactCount);
-                                                                variables.item = "Contact - " + orgMapiContact1.Subject;
+                                                                variables.item = "Contact - " + orgMapiContact.Subject;
                                                             }
                                                             catch { }
                                                         }
