@@ -432,7 +432,7 @@ namespace ThunderbirdWizardforMac
                             MapiCalendar orgMapiCalendar = null;
 
                             byte[] utf8Bytes = File.ReadAllBytes(variables.selectedFiles[i].FullPath);
-                            string getBytes = System.Text.Encoding.UTF8.GetString(utf8Bytes);
+                            string fileText = System.Text.Encoding.UTF8.GetString(utf8Bytes);
 
                             bool isContinue = true;
                             while (isContinue)
@@ -440,37 +440,37 @@ namespace ThunderbirdWizardforMac
                                 try
                                 {
                                     tempCounter = tempCounter + 1;
-                                    int tempFirstPosition = getBytes.IndexOf("BEGIN:VCALENDAR", 0, StringComparison.OrdinalIgnoreCase);
+                                    int tempFirstPosition = fileText.IndexOf("BEGIN:VCALENDAR", 0, StringComparison.OrdinalIgnoreCase);
                                     if (tempFirstPosition == -1)
                                     {
                                         break;
                                     }
 
-                                    int tempLastPosition = getBytes.IndexOf("END:VCALENDAR", tempFirstPosition, StringComparison.OrdinalIgnoreCase);
+                                    int tempLastPosition = fileText.IndexOf("END:VCALENDAR", tempFirstPosition, StringComparison.OrdinalIgnoreCase);
                                     if (tempLastPosition == -1)
                                     {
                                         break;
                                     }
 
-                                    string tempStr2 = getBytes.Substring(tempFirstPosition, tempLastPosition + "END:VCALENDAR".Length - tempFirstPosition);
+                                    string tempStr2 = fileText.Substring(tempFirstPosition, tempLastPosition + "END:VCALENDAR".Length - tempFirstPosition);
 
-                                    getBytes = getBytes.Remove(0, tempLastPosition);
+                                    fileText = fileText.Remove(0, tempLastPosition);
 
-                                    string temfolderNameFro = Path.GetTempPath();
-                                    temfolderNameFro = temfolderNameFro + "tempCsv.ics";
+                                    string tempItemPath = Path.GetTempPath();
+                                    tempItemPath = tempItemPath + "tempCsv.ics";
 
-                                    if (File.Exists(temfolderNameFro))
+                                    if (File.Exists(tempItemPath))
                                     {
-                                        File.Delete(temfolderNameFro);
+                                        File.Delete(tempItemPath);
                                     }
 
-                                    File.WriteAllBytes(temfolderNameFro, System.Text.Encoding.UTF8.GetBytes(tempStr2));
+                                    File.WriteAllBytes(tempItemPath, System.Text.Encoding.UTF8.GetBytes(tempStr2));
 
-                                    if (File.Exists(temfolderNameFro))
+                                    if (File.Exists(tempItemPath))
                                     {
                                         try
                                         {
-                                            Appointment tempAppointment = Appointment.Load(temfolderNameFro);
+                                            Appointment tempAppointment = Appointment.Load(tempItemPath);
 
                                             MailMessage tempRequestMessage = new MailMessage();
                                             try
@@ -586,13 +586,13 @@ namespace ThunderbirdWizardforMac
 
                                                         try
                                                         {
-                                                            byte[] utf8BytesEMail = File.ReadAllBytes(tempFilePath);
-                                                            string tempContactEmail = System.Text.Encoding.UTF8.GetString(utf8BytesEMail);
+                                                            byte[] utf8BytesItem = File.ReadAllBytes(tempFilePath);
+                                                            string itemText = System.Text.Encoding.UTF8.GetString(utf8BytesItem);
                                                             if (File.Exists(tempFilePathAll))
                                                             {
                                                                 File.AppendAllText(tempFilePathAll, "\r\n");
                                                             }
-                                                            File.AppendAllText(tempFilePathAll, tempContactEmail);
+                                                            File.AppendAllText(tempFilePathAll, itemText);
 
                                                             File.Delete(tempFilePath);
 
@@ -653,7 +653,7 @@ namespace ThunderbirdWizardforMac
                             try
                             {
                                 byte[] utf8Bytes = File.ReadAllBytes(tempvcarddata);
-                                string getBytes = System.Text.Encoding.UTF8.GetString(utf8Bytes);
+                                string fileText = System.Text.Encoding.UTF8.GetString(utf8Bytes);
 
                                 bool isContinue = true;
 
@@ -675,33 +675,33 @@ namespace ThunderbirdWizardforMac
                                         }
 
                                         tempCounter = tempCounter + 1;
-                                        int tempFirstPosition = getBytes.IndexOf("BEGIN:VCARD", 0, StringComparison.OrdinalIgnoreCase);
+                                        int tempFirstPosition = fileText.IndexOf("BEGIN:VCARD", 0, StringComparison.OrdinalIgnoreCase);
                                         if (tempFirstPosition == -1)
                                         {
                                             break;
                                         }
 
-                                        int tempLastPosition = getBytes.IndexOf("END:VCARD", tempFirstPosition, StringComparison.OrdinalIgnoreCase);
+                                        int tempLastPosition = fileText.IndexOf("END:VCARD", tempFirstPosition, StringComparison.OrdinalIgnoreCase);
                                         if (tempLastPosition == -1)
                                         {
                                             break;
                                         }
-                                        string tempStr2 = getBytes.Substring(tempFirstPosition, tempLastPosition + "END:VCARD".Length - tempFirstPosition);
-                                        getBytes = getBytes.Remove(0, tempLastPosition);
-                                        string temfolderNameFro = Path.GetTempPath();
-                                        temfolderNameFro = temfolderNameFro + "tempCsv.vcf";
+                                        string tempStr2 = fileText.Substring(tempFirstPosition, tempLastPosition + "END:VCARD".Length - tempFirstPosition);
+                                        fileText = fileText.Remove(0, tempLastPosition);
+                                        string tempItemPath = Path.GetTempPath();
+                                        tempItemPath = tempItemPath + "tempCsv.vcf";
 
-                                        if (File.Exists(temfolderNameFro))
+                                        if (File.Exists(tempItemPath))
                                         {
-                                            File.Delete(temfolderNameFro);
+                                            File.Delete(tempItemPath);
                                         }
 
-                                        File.WriteAllBytes(temfolderNameFro, System.Text.Encoding.UTF8.GetBytes(tempStr2));
+                                        File.WriteAllBytes(tempItemPath, System.Text.Encoding.UTF8.GetBytes(tempStr2));
 
-                                        if (File.Exists(temfolderNameFro))
+                                        if (File.Exists(tempItemPath))
                                         {
                                             ContactsClass fnlContact = new ContactsClass();
-                                            MapiContact orgMapiContact = MapiContact.FromVCard(temfolderNameFro, System.Text.Encoding.UTF8);
+                                            MapiContact orgMapiContact = MapiContact.FromVCard(tempItemPath, System.Text.Encoding.UTF8);
 
                                             string strfullName = orgMapiContact.NameInfo.DisplayName;
                                             string strCompany = orgMapiContact.ProfessionalInfo.CompanyName;
@@ -905,17 +905,17 @@ namespace ThunderbirdWizardforMac
                                             fnlContact.MobilePhoneNo = tempMobilePhoneNo;
                                             fnlContact.HomeAddress = tempHomeAddress;
 
-                                            string temfolderNameFro2 = Path.GetTempPath();
-                                            temfolderNameFro2 = temfolderNameFro2 + "tempMsg.msg";
+                                            string tempMsgPath = Path.GetTempPath();
+                                            tempMsgPath = tempMsgPath + "tempMsg.msg";
 
-                                            if (File.Exists(temfolderNameFro2))
+                                            if (File.Exists(tempMsgPath))
                                             {
-                                                File.Delete(temfolderNameFro2);
+                                                File.Delete(tempMsgPath);
                                             }
 
-                                            orgMapiContact.Save(temfolderNameFro2, ContactSaveFormat.Msg);
-                                            MailMessage orgMessage = MailMessage.Load(temfolderNameFro2);
-                                            MapiMessage orgMapiMessage = MapiMessage.FromFile(temfolderNameFro2);
+                                            orgMapiContact.Save(tempMsgPath, ContactSaveFormat.Msg);
+                                            MailMessage orgMessage = MailMessage.Load(tempMsgPath);
+                                            MapiMessage orgMapiMessage = MapiMessage.FromFile(tempMsgPath);
 
                                             MailMessage wrapedMailMessage = orgMessage;
 
@@ -1093,15 +1093,15 @@ namespace ThunderbirdWizardforMac
 
                                                         try
                                                         {
-                                                            byte[] utf8BytesEMail = File.ReadAllBytes(tempFilePath);
-                                                            string tempContactEmail = System.Text.Encoding.UTF8.GetString(utf8BytesEMail);
+                                                            byte[] utf8BytesItem = File.ReadAllBytes(tempFilePath);
+                                                            string itemText = System.Text.Encoding.UTF8.GetString(utf8BytesItem);
 
                                                             if (File.Exists(tempFilePathAll))
                                                             {
                                                                 File.AppendAllText(tempFilePathAll, "\r\n");
                                                             }
 
-                                                            File.AppendAllText(tempFilePathAll, tempContactEmail);
+                                                            File.AppendAllText(tempFilePathAll, itemText);
 
                                                             File.Delete(tempFilePath);
 
