@@ -1893,8 +1893,8 @@ namespace ThunderbirdWizardforMac
                         {
                             HtmlSaveOptions options = new HtmlSaveOptions() { HtmlFormatOptions = HtmlFormatOptions.WriteHeader | HtmlFormatOptions.RenderCalendarEvent, CheckBodyContentEncoding = true };
 
-                            MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                            destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                            MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                            destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                             variables.item = out_message.Subject;
                             out_message.Save(destinationFileEML, options);
 
@@ -1936,7 +1936,7 @@ namespace ThunderbirdWizardforMac
                             string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                             try
                             {
-                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                                 {
                                     string attachmentName = string.Empty;
 
@@ -2096,8 +2096,8 @@ namespace ThunderbirdWizardforMac
 
                         HtmlSaveOptions options = new HtmlSaveOptions() { HtmlFormatOptions = HtmlFormatOptions.WriteHeader | HtmlFormatOptions.RenderCalendarEvent, CheckBodyContentEncoding = true };
 
-                        MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                        destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                        MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                        destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                         variables.item = out_message.Subject;
                         out_message.Save(destinationFileEML, options);
 
@@ -2138,7 +2138,7 @@ namespace ThunderbirdWizardforMac
                         string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                         try
                         {
-                            foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                            foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                             {
                                 string attachmentName = string.Empty;
 
@@ -2399,8 +2399,8 @@ namespace ThunderbirdWizardforMac
                         {
                             HtmlSaveOptions options = new HtmlSaveOptions() { HtmlFormatOptions = HtmlFormatOptions.WriteHeader | HtmlFormatOptions.RenderCalendarEvent, CheckBodyContentEncoding = true };
 
-                            MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                            destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                            MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                            destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                             variables.item = out_message.Subject;
                             out_message.Save(destinationFileEML, options);
 
@@ -2442,7 +2442,7 @@ namespace ThunderbirdWizardforMac
                             string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                             try
                             {
-                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                                 {
                                     string attachmentName = string.Empty;
 
@@ -2566,8 +2566,8 @@ namespace ThunderbirdWizardforMac
 
                         HtmlSaveOptions options = new HtmlSaveOptions() { HtmlFormatOptions = HtmlFormatOptions.WriteHeader | HtmlFormatOptions.RenderCalendarEvent, CheckBodyContentEncoding = true };
 
-                        MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                        destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                        MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                        destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                         variables.item = out_message.Subject;
                         out_message.Save(destinationFileEML, options);
 
@@ -2608,7 +2608,7 @@ namespace ThunderbirdWizardforMac
                         string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                         try
                         {
-                            foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                            foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                             {
                                 string attachmentName = string.Empty;
 
@@ -2812,8 +2812,8 @@ namespace ThunderbirdWizardforMac
                         {
                             HtmlSaveOptions options = new HtmlSaveOptions() { HtmlFormatOptions = HtmlFormatOptions.WriteHeader | HtmlFormatOptions.RenderCalendarEvent, CheckBodyContentEncoding = true };
 
-                            MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                            destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                            MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                            destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                             variables.item = out_message.Subject;
                             out_message.Save(destinationFileEML, options);
 
@@ -2855,7 +2855,7 @@ namespace ThunderbirdWizardforMac
                             string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                             try
                             {
-                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                                 {
                                     string attachmentName = string.Empty;
 
@@ -2979,8 +2979,8 @@ namespace ThunderbirdWizardforMac
 
                         HtmlSaveOptions options = new HtmlSaveOptions() { HtmlFormatOptions = HtmlFormatOptions.WriteHeader | HtmlFormatOptions.RenderCalendarEvent, CheckBodyContentEncoding = true };
 
-                        MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                        destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                        MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                        destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                         variables.item = out_message.Subject;
                         out_message.Save(destinationFileEML, options);
 
@@ -3021,7 +3021,7 @@ namespace ThunderbirdWizardforMac
                         string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                         try
                         {
-                            foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                            foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                             {
                                 string attachmentName = string.Empty;
 
@@ -3224,8 +3224,8 @@ namespace ThunderbirdWizardforMac
                         {
                             HtmlSaveOptions options = new HtmlSaveOptions() { HtmlFormatOptions = HtmlFormatOptions.WriteHeader | HtmlFormatOptions.RenderCalendarEvent, CheckBodyContentEncoding = true };
 
-                            MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                            destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                            MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                            destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                             variables.item = out_message.Subject;
                             out_message.Save(destinationFileEML, options);
 
@@ -3237,7 +3237,7 @@ namespace ThunderbirdWizardforMac
                             string embedAttachemntList = string.Empty;
                             try
                             {
-                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                                 {
                                     string attachmentName = string.Empty;
 
@@ -3345,8 +3345,8 @@ namespace ThunderbirdWizardforMac
 
                     try { out_message = MailMessage.Load(variables.selectedFiles[i].FullPath); } catch { continue; }
 
-                    MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                    destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                    MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                    destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                     variables.item = out_message.Subject;
 
                     HtmlSaveOptions options = new HtmlSaveOptions() { HtmlFormatOptions = HtmlFormatOptions.WriteHeader | HtmlFormatOptions.RenderCalendarEvent, CheckBodyContentEncoding = true };
@@ -3359,7 +3359,7 @@ namespace ThunderbirdWizardforMac
                     string embedAttachemntList = string.Empty;
                     try
                     {
-                        foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                        foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                         {
                             string attachmentName = string.Empty;
 
@@ -3531,15 +3531,15 @@ namespace ThunderbirdWizardforMac
                         {
                             MhtSaveOptions options = new MhtSaveOptions() { MhtFormatOptions = MhtFormatOptions.WriteHeader | MhtFormatOptions.DisplayAsOutlook, CheckBodyContentEncoding = true };
 
-                            MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                            string destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                            MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                            string destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                             variables.item = out_message.Subject;
                             out_message.Save(destinationFileEML, options);
 
                             string embedAttachemntList = string.Empty;
                             try
                             {
-                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                                foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                                 {
                                     string attachmentName = string.Empty;
 
@@ -3665,15 +3665,15 @@ namespace ThunderbirdWizardforMac
                     {
                         MhtSaveOptions options = new MhtSaveOptions() { MhtFormatOptions = MhtFormatOptions.WriteHeader | MhtFormatOptions.DisplayAsOutlook, CheckBodyContentEncoding = true };
 
-                        MapiMessage orgMapiMessage11 = MapiMessage.FromMailMessage(out_message);
-                        string destinationFileEML = get_email_file_path_using_message(orgMapiMessage11, variables.emailCount, destinationFolder);
+                        MapiMessage orgMapiMessage = MapiMessage.FromMailMessage(out_message);
+                        string destinationFileEML = get_email_file_path_using_message(orgMapiMessage, variables.emailCount, destinationFolder);
                         variables.item = out_message.Subject;
                         out_message.Save(destinationFileEML, options);
 
                         string embedAttachemntList = string.Empty;
                         try
                         {
-                            foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage11.Attachments)
+                            foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
                             {
                                 string attachmentName = string.Empty;
 
