@@ -198,7 +198,7 @@ namespace ThunderbirdWizardforMac
 
                 variables.mboxfile = variables.selectedFiles[i].FullPath;
 
-                FolderInfo distinationFolderInfo = null;
+                FolderInfo destinationFolderInfo = null;
 
                 if (variables.stopExport)
                 {
@@ -264,7 +264,7 @@ namespace ThunderbirdWizardforMac
                     Console.WriteLine(s.Message);
                 }
 
-                distinationFolderInfo = parentfolder;
+                destinationFolderInfo = parentfolder;
 
                 if (variables.stopExport)
                 {
@@ -312,7 +312,7 @@ namespace ThunderbirdWizardforMac
                                 MapiMessage outMapiMessage = MapiMessage.FromMailMessage(out_message);
 
                                 variables.item = out_message.Subject;
-                                distinationFolderInfo.AddMessage(outMapiMessage);
+                                destinationFolderInfo.AddMessage(outMapiMessage);
 
                                 variables.emailCount = variables.emailCount + 1;
                             }
@@ -349,7 +349,7 @@ namespace ThunderbirdWizardforMac
                         MapiMessage outMapiMessage = MapiMessage.FromMailMessage(out_message);
 
                         variables.item = out_message.Subject;
-                        distinationFolderInfo.AddMessage(outMapiMessage);
+                        destinationFolderInfo.AddMessage(outMapiMessage);
 
                         variables.emailCount = variables.emailCount + 1;
 
@@ -1299,7 +1299,7 @@ namespace ThunderbirdWizardforMac
             return RemoveQuotes(newStrList.ToArray());
         }
 
-        public static DataTable ReadCsv(string filepath, bool multiline = false, bool columne = false)
+        public static DataTable ReadCsv(string filepath, bool multiline = false, bool columnsOnly = false)
         {
            
                 DataTable dt = new DataTable("NewTable");
@@ -1321,7 +1321,7 @@ namespace ThunderbirdWizardforMac
                 }
                 int orgRowArrLen = orgRowArr.Length;
 
-                if (columne)
+                if (columnsOnly)
                 {
 
                     orgRowArrLen = Math.Min(2, orgRowArrLen);
@@ -1932,7 +1932,7 @@ namespace ThunderbirdWizardforMac
 
                             byte[] data = File.ReadAllBytes(destinationFileEML);
 
-                            string embedAttachemntList = string.Empty;
+                            string embedAttachmentList = string.Empty;
                             string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                             try
                             {
@@ -1955,8 +1955,8 @@ namespace ThunderbirdWizardforMac
 
                                     if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += attachmentName;
-                                        embedAttachemntList += "; ";
+                                        embedAttachmentList += attachmentName;
+                                        embedAttachmentList += "; ";
                                     }
 
                                     attachmentName.Trim();
@@ -2031,7 +2031,7 @@ namespace ThunderbirdWizardforMac
 
                             try
                             {
-                                if (variables.embedAttach && embedAttachemntList.Length > 0)
+                                if (variables.embedAttach && embedAttachmentList.Length > 0)
                                 {
                                     foreach (string file in Directory.EnumerateFiles(folderPathOut, ".", SearchOption.AllDirectories))
                                     {
@@ -2134,7 +2134,7 @@ namespace ThunderbirdWizardforMac
 
                         byte[] data = File.ReadAllBytes(destinationFileEML);
 
-                        string embedAttachemntList = string.Empty;
+                        string embedAttachmentList = string.Empty;
                         string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                         try
                         {
@@ -2157,8 +2157,8 @@ namespace ThunderbirdWizardforMac
 
                                 if (attachmentName.Length > 0)
                                 {
-                                    embedAttachemntList += attachmentName;
-                                    embedAttachemntList += "; ";
+                                    embedAttachmentList += attachmentName;
+                                    embedAttachmentList += "; ";
                                 }
 
                                 attachmentName.Trim();
@@ -2241,7 +2241,7 @@ namespace ThunderbirdWizardforMac
 
                         try
                         {
-                            if (variables.embedAttach && embedAttachemntList.Length > 0)
+                            if (variables.embedAttach && embedAttachmentList.Length > 0)
                             {
                                 foreach (string file in Directory.EnumerateFiles(folderPathOut, ".", SearchOption.AllDirectories))
                                 {
@@ -2438,7 +2438,7 @@ namespace ThunderbirdWizardforMac
 
                             byte[] data = File.ReadAllBytes(destinationFileEML);
 
-                            string embedAttachemntList = string.Empty;
+                            string embedAttachmentList = string.Empty;
                             string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                             try
                             {
@@ -2461,8 +2461,8 @@ namespace ThunderbirdWizardforMac
 
                                     if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += attachmentName;
-                                        embedAttachemntList += "; ";
+                                        embedAttachmentList += attachmentName;
+                                        embedAttachmentList += "; ";
                                     }
 
                                     attachmentName.Trim();
@@ -2604,7 +2604,7 @@ namespace ThunderbirdWizardforMac
 
                         byte[] data = File.ReadAllBytes(destinationFileEML);
 
-                        string embedAttachemntList = string.Empty;
+                        string embedAttachmentList = string.Empty;
                         string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                         try
                         {
@@ -2627,8 +2627,8 @@ namespace ThunderbirdWizardforMac
 
                                 if (attachmentName.Length > 0)
                                 {
-                                    embedAttachemntList += attachmentName;
-                                    embedAttachemntList += "; ";
+                                    embedAttachmentList += attachmentName;
+                                    embedAttachmentList += "; ";
                                 }
 
                                 attachmentName.Trim();
@@ -2851,7 +2851,7 @@ namespace ThunderbirdWizardforMac
 
                             byte[] data = File.ReadAllBytes(destinationFileEML);
 
-                            string embedAttachemntList = string.Empty;
+                            string embedAttachmentList = string.Empty;
                             string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                             try
                             {
@@ -2874,8 +2874,8 @@ namespace ThunderbirdWizardforMac
 
                                     if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += attachmentName;
-                                        embedAttachemntList += "; ";
+                                        embedAttachmentList += attachmentName;
+                                        embedAttachmentList += "; ";
                                     }
 
                                     attachmentName.Trim();
@@ -3017,7 +3017,7 @@ namespace ThunderbirdWizardforMac
 
                         byte[] data = File.ReadAllBytes(destinationFileEML);
 
-                        string embedAttachemntList = string.Empty;
+                        string embedAttachmentList = string.Empty;
                         string folderPathOut = Path.Combine(destinationFolder, "Attachments");
                         try
                         {
@@ -3040,8 +3040,8 @@ namespace ThunderbirdWizardforMac
 
                                 if (attachmentName.Length > 0)
                                 {
-                                    embedAttachemntList += attachmentName;
-                                    embedAttachemntList += "; ";
+                                    embedAttachmentList += attachmentName;
+                                    embedAttachmentList += "; ";
                                 }
 
                                 attachmentName.Trim();
@@ -3234,7 +3234,7 @@ namespace ThunderbirdWizardforMac
                                 break;
                             }
 
-                            string embedAttachemntList = string.Empty;
+                            string embedAttachmentList = string.Empty;
                             try
                             {
                                 foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
@@ -3256,8 +3256,8 @@ namespace ThunderbirdWizardforMac
 
                                     if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += attachmentName;
-                                        embedAttachemntList += "; ";
+                                        embedAttachmentList += attachmentName;
+                                        embedAttachmentList += "; ";
                                     }
 
                                     attachmentName.Trim();
@@ -3356,7 +3356,7 @@ namespace ThunderbirdWizardforMac
                         break;
                     }
 
-                    string embedAttachemntList = string.Empty;
+                    string embedAttachmentList = string.Empty;
                     try
                     {
                         foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
@@ -3378,8 +3378,8 @@ namespace ThunderbirdWizardforMac
 
                             if (attachmentName.Length > 0)
                             {
-                                embedAttachemntList += attachmentName;
-                                embedAttachemntList += "; ";
+                                embedAttachmentList += attachmentName;
+                                embedAttachmentList += "; ";
                             }
 
                             attachmentName.Trim();
@@ -3536,7 +3536,7 @@ namespace ThunderbirdWizardforMac
                             variables.item = out_message.Subject;
                             out_message.Save(destinationFileEML, options);
 
-                            string embedAttachemntList = string.Empty;
+                            string embedAttachmentList = string.Empty;
                             try
                             {
                                 foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
@@ -3558,8 +3558,8 @@ namespace ThunderbirdWizardforMac
 
                                     if (attachmentName.Length > 0)
                                     {
-                                        embedAttachemntList += attachmentName;
-                                        embedAttachemntList += "; ";
+                                        embedAttachmentList += attachmentName;
+                                        embedAttachmentList += "; ";
                                     }
 
                                     attachmentName.Trim();
@@ -3670,7 +3670,7 @@ namespace ThunderbirdWizardforMac
                         variables.item = out_message.Subject;
                         out_message.Save(destinationFileEML, options);
 
-                        string embedAttachemntList = string.Empty;
+                        string embedAttachmentList = string.Empty;
                         try
                         {
                             foreach (Aspose.Email.Mapi.MapiAttachment attachment in orgMapiMessage.Attachments)
@@ -3692,8 +3692,8 @@ namespace ThunderbirdWizardforMac
 
                                 if (attachmentName.Length > 0)
                                 {
-                                    embedAttachemntList += attachmentName;
-                                    embedAttachemntList += "; ";
+                                    embedAttachmentList += attachmentName;
+                                    embedAttachmentList += "; ";
                                 }
 
                                 attachmentName.Trim();
@@ -4305,7 +4305,7 @@ namespace ThunderbirdWizardforMac
 
         public static void savetoImap()
         {
-            string distinationFolderInfoRoot = null;
+            string rootFolderName = null;
 
             for (int i = 0; i < variables.selectedFiles.Count; i++)
             {
@@ -4327,16 +4327,16 @@ namespace ThunderbirdWizardforMac
 
                 variables.mboxfile = variables.selectedFiles[i].FullPath;
 
-                distinationFolderInfoRoot = variables.rootname;
+                rootFolderName = variables.rootname;
 
                 ImapFolderInfo tmpFolderInfo = null;
 
-                variables.imapClient.ExistFolder(distinationFolderInfoRoot, out tmpFolderInfo);
+                variables.imapClient.ExistFolder(rootFolderName, out tmpFolderInfo);
                 if (tmpFolderInfo == null)
                 {
-                    variables.imapClient.CreateFolder(distinationFolderInfoRoot);
-                    variables.imapClient.ListFolders(distinationFolderInfoRoot);
-                    imapParent = distinationFolderInfoRoot;
+                    variables.imapClient.CreateFolder(rootFolderName);
+                    variables.imapClient.ListFolders(rootFolderName);
+                    imapParent = rootFolderName;
                 }
                 else
                 {
@@ -4358,26 +4358,26 @@ namespace ThunderbirdWizardforMac
                 {
                     if (path != null)
                     {
-                        string temps = null;
+                        string imapFolderName = null;
 
                         if ((path.Contains("  ")))
                         {
-                            string tmpImapParent = path.Replace("  ", " ");
-                            temps = imapParent + "/" + tmpImapParent;
+                            string tmpFolderName = path.Replace("  ", " ");
+                            imapFolderName = imapParent + "/" + tmpFolderName;
                         }
                         else
                         {
-                            temps = imapParent + "/" + path;
+                            imapFolderName = imapParent + "/" + path;
                         }
 
                         ImapFolderInfo tmpFolderInfo2 = null;
 
-                        variables.imapClient.ExistFolder(temps, out tmpFolderInfo2);
+                        variables.imapClient.ExistFolder(imapFolderName, out tmpFolderInfo2);
                         if (tmpFolderInfo2 == null)
                         {
-                            variables.imapClient.SelectFolder(distinationFolderInfoRoot);
-                            variables.imapClient.CreateFolder(temps);
-                            imapParent = temps;
+                            variables.imapClient.SelectFolder(rootFolderName);
+                            variables.imapClient.CreateFolder(imapFolderName);
+                            imapParent = imapFolderName;
                         }
                         else
                         {
@@ -4645,10 +4645,10 @@ namespace ThunderbirdWizardforMac
 
                             try
                             {
-                                string tmpSaveImgPath = strFolderPath + "/" + strName;
+                                string tmpAttachmentPath = strFolderPath + "/" + strName;
                                 int tempFileNamingCounter = 0;
-                                while (File.Exists(tmpSaveImgPath)) { tmpSaveImgPath = strFolderPath + "/" + Path.GetFileNameWithoutExtension(strName) + "_" + tempFileNamingCounter.ToString() + Path.GetExtension(strName); tempFileNamingCounter = tempFileNamingCounter + 1; }
-                                attachment.Save(tmpSaveImgPath);
+                                while (File.Exists(tmpAttachmentPath)) { tmpAttachmentPath = strFolderPath + "/" + Path.GetFileNameWithoutExtension(strName) + "_" + tempFileNamingCounter.ToString() + Path.GetExtension(strName); tempFileNamingCounter = tempFileNamingCounter + 1; }
+                                attachment.Save(tmpAttachmentPath);
                             }
                             catch (Exception)
                             {
