@@ -572,8 +572,6 @@ namespace ThunderbirdWizardforMac
                                                 {
                                                     string tempFilePath = string.Empty;
 
-                                                    string tempFilePathCopy = string.Empty;
-
                                                     tempFilePath = destinationFolder2 + "/" + "Calendar" + "_" + variables.calendarCount.ToString() + ".ics";
 
                                                     string tempFilePathAll = string.Empty;
@@ -850,17 +848,9 @@ namespace ThunderbirdWizardforMac
                                             {
                                                 strJobTitle = "";
                                             }
-                                            if (strEmail == null || strEmail.Trim() == string.Empty)
-                                            {
-                                                strEmail = "";
-                                            }
                                             if (strWebPageAddress == null || strWebPageAddress.Trim() == string.Empty)
                                             {
                                                 strWebPageAddress = "";
-                                            }
-                                            if (strBusinessAddress == null || strBusinessAddress.Trim() == string.Empty)
-                                            {
-                                                strBusinessAddress = "";
                                             }
                                             if (strBusinessAddress == null || strBusinessAddress.Trim() == string.Empty)
                                             {
@@ -869,10 +859,6 @@ namespace ThunderbirdWizardforMac
                                             if (strBusinessPhoneNo == null || strBusinessPhoneNo.Trim() == string.Empty)
                                             {
                                                 strBusinessPhoneNo = "";
-                                            }
-                                            if (strWebPageAddress == null || strWebPageAddress.Trim() == string.Empty)
-                                            {
-                                                strWebPageAddress = "";
                                             }
                                             if (strHomePhoneNo == null || strHomePhoneNo.Trim() == string.Empty)
                                             {
@@ -901,7 +887,6 @@ namespace ThunderbirdWizardforMac
                                             fnlContact.BusinessPhoneNo = strBusinessPhoneNo;
                                             fnlContact.HomePhoneNo = strHomePhoneNo;
                                             fnlContact.BusinessFaxNo = tempBusinessFaxNo;
-                                            fnlContact.BusinessFaxNo = tempBusinessFaxNo;
                                             fnlContact.MobilePhoneNo = tempMobilePhoneNo;
                                             fnlContact.HomeAddress = tempHomeAddress;
 
@@ -916,8 +901,6 @@ namespace ThunderbirdWizardforMac
                                             orgMapiContact.Save(tempMsgPath, ContactSaveFormat.Msg);
                                             MailMessage orgMessage = MailMessage.Load(tempMsgPath);
                                             MapiMessage orgMapiMessage = MapiMessage.FromFile(tempMsgPath);
-
-                                            MailMessage wrapedMailMessage = orgMessage;
 
                                             StringBuilder body = new StringBuilder();
 
@@ -1013,9 +996,9 @@ namespace ThunderbirdWizardforMac
 
                                             body.Append("</table>");
 
-                                            try { wrapedMailMessage.HtmlBody = body.ToString(); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.026"); }
-                                            try { if (fnlContact.Email != null && fnlContact.Email.Length > 0) { wrapedMailMessage.To = fnlContact.Email; } else { wrapedMailMessage.To = " "; } } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.027"); }
-                                            try { wrapedMailMessage.Date = System.DateTime.Today; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.028"); }
+                                            try { orgMessage.HtmlBody = body.ToString(); } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.026"); }
+                                            try { if (fnlContact.Email != null && fnlContact.Email.Length > 0) { orgMessage.To = fnlContact.Email; } else { orgMessage.To = " "; } } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.027"); }
+                                            try { orgMessage.Date = System.DateTime.Today; } catch (Exception ex) { string exstr = string.Format("{0} exception caught", ex); Log.WriteErrorLog(" " + exstr + " RFS.028"); }
 
                                             if (variables.exportType == "PST")
                                             {
@@ -1229,8 +1212,6 @@ namespace ThunderbirdWizardforMac
 
 
                         nextNumOfQuote = i;
-
-                        i = i + 1;
 
                         i = nextNumOfQuote + 1;
 
@@ -2027,7 +2008,6 @@ namespace ThunderbirdWizardforMac
                             PdfWriter pdfWriter = new PdfWriter(newPdfPath, new WriterProperties()
                             .SetPdfVersion(PdfVersion.PDF_2_0));
                             PdfDocument pdfDocument = new PdfDocument(pdfReader, pdfWriter);
-                            iText.Layout.Document documentFinal = new iText.Layout.Document(pdfDocument);
 
                             try
                             {
@@ -2237,7 +2217,6 @@ namespace ThunderbirdWizardforMac
                         PdfWriter pdfWriter = new PdfWriter(newPdfPath, new WriterProperties()
                         .SetPdfVersion(PdfVersion.PDF_2_0));
                         PdfDocument pdfDocument = new PdfDocument(pdfReader, pdfWriter);
-                        iText.Layout.Document documentFinal = new iText.Layout.Document(pdfDocument);
 
                         try
                         {
@@ -3810,8 +3789,6 @@ namespace ThunderbirdWizardforMac
                     {
                         string[] folderPath = variables.selectedFiles[i].Tag.Split(Path.DirectorySeparatorChar);
 
-                        int folderPathLength = folderPath.Length;
-
                         string folderNameTemp = Path.GetFileNameWithoutExtension(variables.selectedFiles[i].FullPath);
 
                         foreach (string path in folderPath)
@@ -3833,8 +3810,6 @@ namespace ThunderbirdWizardforMac
                     else if (variables.selectedFiles[i].Type == "file")
                     {
                         string[] folderPath = variables.selectedFiles[i].Tag.Replace(Path.GetFileName(variables.selectedFiles[i].Tag),"").Split(Path.DirectorySeparatorChar);
-
-                        int folderPathLength = folderPath.Length;
 
                         string folderNameTemp = Path.GetFileNameWithoutExtension(variables.selectedFiles[i].FullPath);
 
@@ -3876,8 +3851,6 @@ namespace ThunderbirdWizardforMac
                     {
                         string[] folderPath = variables.selectedFiles[i].Tag.Split(Path.DirectorySeparatorChar);
 
-                        int folderPathLength = folderPath.Length;
-
                         string folderNameTemp = Path.GetFileNameWithoutExtension(variables.selectedFiles[i].FullPath);
 
                         foreach (string path in folderPath)
@@ -3893,8 +3866,6 @@ namespace ThunderbirdWizardforMac
                     else if (variables.selectedFiles[i].Type == "file")
                     {
                         string[] folderPath = variables.selectedFiles[i].Tag.Replace(Path.GetFileName(variables.selectedFiles[i].Tag),"").Split(Path.DirectorySeparatorChar);
-
-                        int folderPathLength = folderPath.Length;
 
                         string folderNameTemp = Path.GetFileNameWithoutExtension(variables.selectedFiles[i].FullPath);
 
@@ -4066,8 +4037,6 @@ namespace ThunderbirdWizardforMac
                 {
                     folderPath = variables.selectedFiles[i].Tag.Replace(Path.GetFileName(variables.selectedFiles[i].Tag),"").Split(Path.DirectorySeparatorChar);
                 }
-
-                int folderPathLength = folderPath.Length;
 
                 string folderNameTemp = Path.GetFileNameWithoutExtension(variables.selectedFiles[i].FullPath);
 
